@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Copies localized texts into PlayerPrefs under each word key, then loads the AR camera scene.
+/// </summary>
+public class LanguageManager : MonoBehaviour {
+
+	string currentCountry;
+    [System.Serializable]
+    public class ClassList
+	{
+		public string word;
+		public int[] AnIntArray = new int[0]; // An int array that has 0 elements by default
+	}
+
+	public List<ClassList> MyList = new List<ClassList>(1); // This is where we keep track of the items, just like a normal list
+
+	void AddNew() // This appends an item to the list
+	{
+		MyList.Add (new ClassList());
+	}
+	
+	void Remove (int index) // This removes an item from the list by index
+	{
+		MyList.RemoveAt (index);
+	}
+
+	void Awake () {
+
+		if (PlayerPrefs.HasKey ("CountryCode")) 
+		{
+			currentCountry = PlayerPrefs.GetString("CountryCode");
+		}
+		else
+		{
+			// With no stored country, the Default folder of the system language is used.
+			currentCountry = "Default";
+		}
+
+	}
+
+	void Start()
+	{
+		foreach (var t in MyList) 
+		{
+			// Lookup order: language and country, then language and Default, then English and
+			// Default.
+			TextAsset Textasset = Resources.Load("Text/"+Application.systemLanguage+"/"+currentCountry+"/"+t.word) as TextAsset;
+			if (Textasset != null)
+			{
+				string text = Textasset.text;
+				PlayerPrefs.SetString(t.word, text);
+				Debug.Log(text);
+			}
+			else
+			{
+				Textasset = Resources.Load("Text/"+Application.systemLanguage+"/Default/"+t.word) as TextAsset;
+				if (Textasset != null)
+				{
+					string text = Textasset.text;
+					PlayerPrefs.SetString(t.word, text);
+					Debug.Log(text);
+				}
+				else
+				{
+					// This last step is not null-checked, so the English Default text must exist
+					// for every word.
+					Textasset = Resources.Load("Text/English/Default/"+t.word) as TextAsset;
+					string text = Textasset.text;
+					PlayerPrefs.SetString(t.word, text);
+					Debug.Log(text);
+				}
+			}	
+		}
+
+		Application.LoadLevel("ARCameraScene");
+	}
+}

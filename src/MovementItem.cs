@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Shared empty base type for the gesture components on an item.
+/// </summary>
+public class MovementItem : MonoBehaviour {
+
+}

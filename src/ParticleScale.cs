@@ -1,0 +1,29 @@
+using UnityEngine;
+using CallaRio;
+
+[ExecuteInEditMode]
+public class ParticleScale : InactiveAfter {
+
+	private float originalScale = 1f;
+
+	public void Scale(float scaleFactor)
+	{
+		// Factors multiply: Scale(2) then Scale(3) gives 6, and Reset scales by 1/6.
+		originalScale *= scaleFactor;
+		IZUtility.ParticlesScale(gameObject, scaleFactor);
+	}
+
+	public void Reset()
+	{
+		IZUtility.ParticlesScale(gameObject, 1f / originalScale);
+		originalScale = 1f;
+	}
+
+	protected override void OnDisable ()
+	{
+		base.OnDisable ();
+		// Undoing the scale on disable makes a reused object start again at scale 1.
+		Reset();
+	}
+
+}

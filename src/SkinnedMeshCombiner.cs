@@ -1,0 +1,115 @@
+using UnityEngine;
+using System.Collections.Generic;
+ 
+/// <summary>
+/// Merges every child SkinnedMeshRenderer into one renderer on this object that uses a single atlas
+/// texture. The source child objects are destroyed.
+/// </summary>
+public class SkinnedMeshCombiner : MonoBehaviour
+{
+    private void Start()
+    {
+        SkinnedMeshRenderer[] smr = GetComponentsInChildren<SkinnedMeshRenderer>();
+        List<Transform> bones = new List<Transform>();
+        List<BoneWeight> combinedBoneWeights = new List<BoneWeight>();
+        List<CombineInstance> combineInstances = new List<CombineInstance>();
+        List<Texture2D> textures = new List<Texture2D>();
+ 
+        int num = 0;
+        foreach (SkinnedMeshRenderer renderer in smr) {
+            num += renderer.sharedMesh.subMeshCount;
+        }
+ 
+        // Holds each renderer's vertex count, indexed by renderer. The UV loop below uses these
+        // counts to tell which source mesh each combined vertex came from.
+        var atlasingHash = new int[num];
+ 
+        int boneOffset = 0;
+        for (int i = 0; i < smr.Length; i++)
+        {
+            SkinnedMeshRenderer smr1 = smr[i];
+            BoneWeight[] boneWeights = smr1.sharedMesh.boneWeights;
+ 
+            foreach (var weight in boneWeights)
+            {
+                BoneWeight bw = weight;
+                // The bones list is joined in renderer order, so indices shift by the bones
+                // already added. For example, if the first renderer has 20 bones, the second
+                // renderer's index 3 becomes 23.
+                bw.boneIndex0 += boneOffset;
+                bw.boneIndex1 += boneOffset;
+                bw.boneIndex2 += boneOffset;
+                bw.boneIndex3 += boneOffset;
+                combinedBoneWeights.Add(bw);
+            }
+ 
+            // The offset is advanced only after this renderer's weights have been remapped.
+            boneOffset += smr1.bones.Length;
+            Transform[] meshBones = smr1.bones;
+            foreach (var bone in meshBones)
+            {
+                bones.Add(bone);
+            }
+ 
+            if (smr1.material.mainTexture != null)
+                textures.Add(smr1.GetComponent<Renderer>().material.mainTexture as Texture2D);
+ 
+            var ci = new CombineInstance();
+            ci.mesh = smr1.sharedMesh;
+ 
+            atlasingHash[i] = ci.mesh.vertexCount;
+ 
+            ci.transform = smr1.transform.localToWorldMatrix;
+            combineInstances.Add(ci);
+            // Destroy is deferred to the end of the frame, so sharedMesh stays usable for the rest
+            // of this method.
+            Destroy(smr1.gameObject);
+        }
+ 
+        List<Matrix4x4> bindposes = new List<Matrix4x4>();
+        for (int i = 0; i < bones.Count; i++)
+        {
+            // Each bind pose is expressed relative to this object's space, in the same order as
+            // the bones.
+            bindposes.Add(bones[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+        }
+ 
+        SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();
+        r.sharedMesh = new Mesh();
+        r.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);
+ 
+        Texture2D atlas = new Texture2D(128, 128);
+        // Returns one 0..1 UV rect per texture, in the same order as textures. The atlas may grow
+        // past 128.
+        Rect[] packingResult = atlas.PackTextures(textures.ToArray(), 0);
+        Vector2[] areas = r.sharedMesh.uv;
+ 
+        // Dirty atlasing
+        Vector2[] uva = new Vector2[areas.Length];
+        int subMeshIndex = 0;
+        int vertexOffset = 0;
+        for (int i = 0; i < uva.Length; i++)
+        {
+            // Moves to the next source when i passes the current vertex range. With counts of 100
+            // and 50, vertex 100 maps to rect 1.
+            if (i >= atlasingHash[subMeshIndex] + vertexOffset) {
+                vertexOffset += atlasingHash[subMeshIndex];
+                subMeshIndex++;
+            }
+            // Squeezes the original UV into that texture's rect. Lerp clamps t to 0..1, so tiled
+            // UVs are clamped.
+            uva[i].x = Mathf.Lerp(packingResult[subMeshIndex].xMin, packingResult[subMeshIndex].xMax, areas[i].x);
+            uva[i].y = Mathf.Lerp(packingResult[subMeshIndex].yMin, packingResult[subMeshIndex].yMax, areas[i].y);
+        }
+ 
+        Material mat = new Material(Shader.Find("Diffuse"));
+        mat.mainTexture = atlas;
+        r.sharedMesh.uv = uva;
+ 
+        r.sharedMaterial = mat;
+        r.bones = bones.ToArray();
+        r.sharedMesh.boneWeights = combinedBoneWeights.ToArray();
+        r.sharedMesh.bindposes = bindposes.ToArray();
+        r.sharedMesh.RecalculateBounds();
+    }
+}

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 public class StringListAttribute : PropertyAttribute 
@@ -31,13 +30,21 @@ public static class Pause{
 	public static bool isPaused = false;
 	public static void PauseGame ( string message  = null )
 	{
+		if (isPaused) return;
+		isPaused = true;
+		Time.timeScale = 0f;
+		WaitingRoutine.Waiting(message ?? WaitingRoutine.Instance.waitText, WaitingRoutine.Instance.waitingPoints);
 	}
 
 	public static void UnPauseGame()
 	{
+		if (isPaused) ResetPause();
 	}
 
 	public static void ResetPause()
 	{
+		isPaused = false;
+		Time.timeScale = 1f;
+		WaitingRoutine.StopWaiting();
 	}
 }

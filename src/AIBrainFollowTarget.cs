@@ -1,4 +1,5 @@
 using UnityEngine;
+using CallaRio;
 
 /// <summary>
 /// Brain that only follows the target along the navmesh, with no attack or defend choice.

@@ -56,7 +56,7 @@ public abstract class AbstractInputController : MonoBehaviour {
         return history.FindAll(i => i.timestamp + i.timeWindow < Time.time - timeRange);
     }
 
-    public virtual bool SetButton(string buttonName, bool enable, bool force)
+    public virtual bool SetButton(string buttonName, bool enable, bool force = false)
     {
         return true;
     }

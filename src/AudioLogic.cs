@@ -372,7 +372,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     /// <param name="loop">Should the clip/playlist never stops?</param>
     /// <param name="audioSetOverride"> This one will be used instead the default audioSet in the ClipAudio objects. If null, the default will be used </param>
     /// <returns>Index for stop this clip, call IsPlaying(clip) for check if this clip is playing</returns>
-	public static int Play(ClipAudio clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? after = null)
+	public static int Play(ClipAudio clip, Vector3 position, float fadeInTime = 0f, bool loop = false, AudioSet audioSetOverride = null, float? after = null)
     {
         return Instance._PlayClip(clip, position, fadeInTime, loop, audioSetOverride, after);
     }
@@ -455,7 +455,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     /// <param name="loop">Should the clip/playlist never stops?</param>
     /// <param name="audioSetOverride"> This one will be used instead the default audioSet in the ClipAudio objects. If null, the default will be used </param>
     /// <returns>Index for stop this clip, call IsPlaying(clip) for check if this clip is playing</returns>
-	public static int PlayCapped(int maxCap, ClipAudio clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null)
+	public static int PlayCapped(int maxCap, ClipAudio clip, Transform emitter, float fadeInTime, bool loop = false, AudioSet audioSetOverride = null)
     {
         if (Instance.HowManyArePlaying(clip.clipName) >= maxCap) return 0;
 
@@ -896,7 +896,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
             //Add to poll or to switch to used 
             audioObj.onPlayEnd += ReleaseObject;
             // Any state other than Free counts as in use, including paused.
-            if (audioObj.State != AudioSourceState.Free)
+            if (audioObj.State != AudioState.none)
             {
                used.Add(audioObj);
             }
@@ -914,7 +914,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     {
         // The object is removed from the list that matches its current State. If State no longer
         // matches the list it sits in, it stays in that list while losing its event link.
-        if (audioObj.State != AudioSourceState.Free)
+        if (audioObj.State != AudioState.none)
         {
             used.Remove(audioObj);
         }

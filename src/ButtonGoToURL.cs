@@ -1,5 +1,5 @@
 /// <summary>
-/// Holds a URL field; OnClick does nothing.
+/// Holds a URL field; OnClick opens it.
 /// </summary>
 public class ButtonGoToURL : UnityEngine.MonoBehaviour {
 
@@ -7,5 +7,6 @@ public class ButtonGoToURL : UnityEngine.MonoBehaviour {
 
 	public void OnClick()
 	{
+		UnityEngine.Application.OpenURL(URL);
 	}
 }

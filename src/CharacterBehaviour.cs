@@ -144,6 +144,8 @@ public class CharacterBehaviour : MonoBehaviour
     protected virtual void InitializeSounds()
     {
         sounds.Initialize();
+        if (flySounds != null)
+            flySounds.Initialize();
         soundsID = new SoundsID();
     }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CallaRio;
 
 /// <summary>
 /// Per-character controller: reads local input, turns it into move, attack, defend and roar

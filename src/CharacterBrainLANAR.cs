@@ -1,4 +1,5 @@
 using UnityEngine;
+using CallaRio;
 using System.Collections;
 
 [RequireComponent(typeof(SyncTransform))]

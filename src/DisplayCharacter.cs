@@ -17,7 +17,7 @@ public class DisplayCharacter : MonoBehaviour
         if (!string.IsNullOrEmpty(PremiumKey))
         {
             // The lock overlay shows unless the premium key is owned.
-            blocked.gameObject.SetActive(!CallaRio.PelleVio.GetPremium(PremiumKey));
+            blocked.gameObject.SetActive(!CallaRio.IZUtility.GetPremium(PremiumKey));
         }
         else
         {

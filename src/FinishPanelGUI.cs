@@ -1,4 +1,5 @@
 using UnityEngine;
+using CallaRio;
 
 public class FinishPanelGUI : MonoBehaviour {
 

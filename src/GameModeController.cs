@@ -1,14 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// The numeric values may be stored or compared, so keep RA at 0 and keep the order.
-/// </summary>
-public enum GameMode {
-	RA = 0,
-	LANMode,
-	Customize
-	}
-
 public class GameModeController : IZSingleton<GameModeController> {
 	public GameMode gameMode = GameMode.LANMode;
 	
@@ -17,7 +8,7 @@ public class GameModeController : IZSingleton<GameModeController> {
 	}
 	
 	public static string LevelToLoad () {
-		if(IZSingleton<GameModeController>.Instance.gameMode == GameMode.RA) {
+		if(IZSingleton<GameModeController>.Instance.gameMode == GameMode.SnapShare) {
 			return "5_Snap&Share";
 		}
 		if(IZSingleton<GameModeController>.Instance.gameMode == GameMode.LANMode) {

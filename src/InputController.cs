@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UIExtensions;
-using IZUtils;
 
 public class InputController : AbstractInputController {
 	

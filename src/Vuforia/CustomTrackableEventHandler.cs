@@ -6,7 +6,7 @@ namespace Vuforia
 	/// Shows and hides the child renderers and colliders with the marker, and publishes the state
 	/// in markerFound.
 	/// </summary>
-	public class CustomTrackableEventHandler_1 : MonoBehaviour,ITrackableEventHandler
+	public class CustomTrackableEventHandler : MonoBehaviour,ITrackableEventHandler
 	{
 		private TrackableBehaviour mTrackableBehaviour;
 

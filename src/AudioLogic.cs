@@ -895,7 +895,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         {
             //Add to poll or to switch to used 
             audioObj.onPlayEnd += ReleaseObject;
-            // Any state other than Free counts as in use, including paused.
+            // Any state other than none counts as in use, including paused.
             if (audioObj.State != AudioState.none)
             {
                used.Add(audioObj);

@@ -234,8 +234,8 @@ public class AudioObj : MonoBehaviour
     /// </summary>
     public void SetAudioSource(AudioSet audioSet)
     {
-        defaultVolume = audioSet.volume;
         channel = audioSet.channel;
+        defaultVolume = audioSet.volume;
 
         GetComponent<AudioSource>().loop = tempLoop;
         GetComponent<AudioSource>().pitch = AudioSet.PitchConversion(audioSet.pitch);

@@ -66,7 +66,7 @@ public class LifeSize : MonoBehaviour {
 		{
 			// Each step is diff / animationTime per second, so every value arrives in
 			// animationTime seconds: 1 to 10 over 10 s moves 0.9 per second.
-			transform.localScale = Vector3.MoveTowards(transform.localScale, charTargetScale, Time.deltaTime * charScaleDiff / animationTime);
+			transform.localScale = Vector3.one * Mathf.MoveTowards(transform.localScale.x, charTargetScale.x, Time.deltaTime * charScaleDiff / animationTime);
 			
 			if(behaviour != null)
 			{

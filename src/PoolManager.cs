@@ -125,7 +125,7 @@ public class PoolManager : MonoBehaviour {
 			CreateObj();
 
 			if (hardLimit && used.Count > maxObjectsHardLimits) {
-				Destroy (used.Values.First ());
+				Destroy (used.Values.First ().gameObject);
 			}
 		}
 
@@ -185,7 +185,7 @@ public class PoolManager : MonoBehaviour {
 		if (used != null){
 			used.Values.ToList().ForEach(delegate(PoolObject o) 
 				{ 
-					Destroy(o); 
+					Destroy(o.gameObject); 
 				});
 			used.Clear();
 		}
@@ -195,7 +195,7 @@ public class PoolManager : MonoBehaviour {
 			for(int i = free.Count - 1; i >= 0; i--){
 				PoolObject p = free[i];
 				free.RemoveAt(i);
-				Destroy(p);
+				Destroy(p.gameObject);
 			}
 		}
 	}

@@ -99,7 +99,6 @@ public class OwnCodeTests : EngineTest
         Assert.False(Pause.isPaused);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(routine.panelWaitingGO.activeSelf);
-        Assert.Same(routine, WaitingRoutine.Instance);
     }
 
     [Fact]

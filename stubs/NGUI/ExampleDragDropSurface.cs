@@ -4,5 +4,5 @@ using UnityEngine;
 
 public class ExampleDragDropSurface : MonoBehaviour
 {
-	public bool rotatePlacedObject = false;
+    public bool rotatePlacedObject = false;
 }

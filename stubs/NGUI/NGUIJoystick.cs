@@ -4,6 +4,6 @@ using UnityEngine;
 
 public class NGUIJoystick : MonoBehaviour
 {
-	/// <summary>Host hook: the stick's deflection, x right and y up, each from -1 to 1.</summary>
-	public Vector2 position = Vector2.zero;
+    /// <summary>Host hook: the stick's deflection, x right and y up, each from -1 to 1.</summary>
+    public Vector2 position = Vector2.zero;
 }

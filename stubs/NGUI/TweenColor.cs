@@ -3,34 +3,34 @@ using UnityEngine;
 
 public class TweenColor : UITweener
 {
-	public Color from = Color.white;
-	public Color to = Color.white;
+    public Color from = Color.white;
+    public Color to = Color.white;
 
-	UIWidget mWidget;
+    UIWidget mWidget;
 
-	UIWidget cachedWidget
-	{
-		get
-		{
-			if (mWidget == null) mWidget = GetComponent<UIWidget>();
-			if (mWidget == null) mWidget = GetComponentInChildren<UIWidget>();
-			return mWidget;
-		}
-	}
+    UIWidget cachedWidget
+    {
+        get
+        {
+            if (mWidget == null) mWidget = GetComponent<UIWidget>();
+            if (mWidget == null) mWidget = GetComponentInChildren<UIWidget>();
+            return mWidget;
+        }
+    }
 
-	public Color value
-	{
-		get { return cachedWidget != null ? cachedWidget.color : Color.white; }
-		set { if (cachedWidget != null) cachedWidget.color = value; }
-	}
+    public Color value
+    {
+        get { return cachedWidget != null ? cachedWidget.color : Color.white; }
+        set { if (cachedWidget != null) cachedWidget.color = value; }
+    }
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
+    protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
 
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor comp = Begin<TweenColor>(go, duration);
-		comp.from = comp.value;
-		comp.to = color;
-		return comp;
-	}
+    public static TweenColor Begin(GameObject go, float duration, Color color)
+    {
+        TweenColor comp = Begin<TweenColor>(go, duration);
+        comp.from = comp.value;
+        comp.to = color;
+        return comp;
+    }
 }

@@ -6,35 +6,35 @@ using UnityEngine;
 
 public class UIButton : UIButtonColor
 {
-	/// <summary>The button whose delegates are running.</summary>
-	public static UIButton current;
+    /// <summary>The button whose delegates are running.</summary>
+    public static UIButton current;
 
-	public List<EventDelegate> onClick = new List<EventDelegate>();
+    public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	public override bool isEnabled
-	{
-		get
-		{
-			if (!enabled) return false;
-			Collider col = GetComponent<Collider>();
-			return col == null || col.enabled;
-		}
-		set
-		{
-			if (isEnabled == value) return;
-			Collider col = GetComponent<Collider>();
-			if (col != null) col.enabled = value;
-			else enabled = value;
-			SetState(value ? State.Normal : State.Disabled, false);
-		}
-	}
+    public override bool isEnabled
+    {
+        get
+        {
+            if (!enabled) return false;
+            Collider col = GetComponent<Collider>();
+            return col == null || col.enabled;
+        }
+        set
+        {
+            if (isEnabled == value) return;
+            Collider col = GetComponent<Collider>();
+            if (col != null) col.enabled = value;
+            else enabled = value;
+            SetState(value ? State.Normal : State.Disabled, false);
+        }
+    }
 
-	protected virtual void OnClick()
-	{
-		if (!isEnabled) return;
-		UIButton prev = current;
-		current = this;
-		try { EventDelegate.Execute(onClick); }
-		finally { current = prev; }
-	}
+    protected virtual void OnClick()
+    {
+        if (!isEnabled) return;
+        UIButton prev = current;
+        current = this;
+        try { EventDelegate.Execute(onClick); }
+        finally { current = prev; }
+    }
 }

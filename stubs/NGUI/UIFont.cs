@@ -4,16 +4,16 @@ using UnityEngine;
 
 public class UIFont : MonoBehaviour
 {
-	[SerializeField] UIFont mReplacement;
+    [SerializeField] UIFont mReplacement;
 
-	public UIFont replacement
-	{
-		get { return mReplacement; }
-		set
-		{
-			for (UIFont f = value; f != null; f = f.mReplacement)
-				if (f == this) { value = null; break; }
-			mReplacement = value;
-		}
-	}
+    public UIFont replacement
+    {
+        get { return mReplacement; }
+        set
+        {
+            for (UIFont f = value; f != null; f = f.mReplacement)
+                if (f == this) { value = null; break; }
+            mReplacement = value;
+        }
+    }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	[SerializeField] string mText = "";
+    [SerializeField] string mText = "";
 
-	public string text { get { return mText; } set { mText = value ?? ""; } }
+    public string text { get { return mText; } set { mText = value ?? ""; } }
 }

@@ -5,25 +5,25 @@ using UnityEngine;
 
 public class UIPlayTween : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public int tweenGroup = 0;
-	public Direction playDirection = Direction.Forward;
-	public bool includeChildren = false;
+    public GameObject tweenTarget;
+    public int tweenGroup = 0;
+    public Direction playDirection = Direction.Forward;
+    public bool includeChildren = false;
 
-	protected virtual void OnClick()
-	{
-		if (enabled) Play(true);
-	}
+    protected virtual void OnClick()
+    {
+        if (enabled) Play(true);
+    }
 
-	public void Play(bool forward)
-	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
-		for (int i = 0; i < tweens.Length; ++i)
-		{
-			if (tweens[i].tweenGroup != tweenGroup) continue;
-			if (playDirection == Direction.Toggle) tweens[i].Toggle();
-			else tweens[i].Play(forward == (playDirection == Direction.Forward));
-		}
-	}
+    public void Play(bool forward)
+    {
+        GameObject go = tweenTarget != null ? tweenTarget : gameObject;
+        UITweener[] tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
+        for (int i = 0; i < tweens.Length; ++i)
+        {
+            if (tweens[i].tweenGroup != tweenGroup) continue;
+            if (playDirection == Direction.Toggle) tweens[i].Toggle();
+            else tweens[i].Play(forward == (playDirection == Direction.Forward));
+        }
+    }
 }

@@ -4,11 +4,11 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-	Transform mAnchor;
+    Transform mAnchor;
 
-	public abstract float alpha { get; set; }
+    public abstract float alpha { get; set; }
 
-	public void SetAnchor(Transform t) { mAnchor = t; }
+    public void SetAnchor(Transform t) { mAnchor = t; }
 
-	public void SetAnchor(GameObject go) { mAnchor = go != null ? go.transform : null; }
+    public void SetAnchor(GameObject go) { mAnchor = go != null ? go.transform : null; }
 }

@@ -3,10 +3,10 @@ using UnityEngine;
 
 public class UISlider : MonoBehaviour
 {
-	[SerializeField] UIWidget mFG;
-	[SerializeField] float mValue = 1f;
+    [SerializeField] UIWidget mFG;
+    [SerializeField] float mValue = 1f;
 
-	public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
+    public UIWidget foregroundWidget { get { return mFG; } set { mFG = value; } }
 
-	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
+    public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }

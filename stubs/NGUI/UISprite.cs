@@ -4,13 +4,13 @@ using UnityEngine;
 
 public class UISprite : UIWidget
 {
-	[SerializeField] UIAtlas mAtlas;
-	[SerializeField] string mSpriteName;
-	[SerializeField] float mFillAmount = 1f;
+    [SerializeField] UIAtlas mAtlas;
+    [SerializeField] string mSpriteName;
+    [SerializeField] float mFillAmount = 1f;
 
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
+    public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
-	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
+    public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
-	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
+    public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 }

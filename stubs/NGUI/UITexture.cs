@@ -3,10 +3,10 @@ using UnityEngine;
 
 public class UITexture : UIWidget
 {
-	[SerializeField] Texture mTexture;
-	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
+    [SerializeField] Texture mTexture;
+    [SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
-	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
+    public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 
-	public Rect uvRect { get { return mRect; } set { mRect = value; } }
+    public Rect uvRect { get { return mRect; } set { mRect = value; } }
 }

@@ -34,6 +34,12 @@ namespace Prime31
         }
 
         // Host hook: forget every dialog, web view and mail (a fresh device).
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void HookReset()
+        {
+            UnityEngine.Engine.Resetting += HostReset;
+        }
+
         public static void HostReset()
         {
             progressDialogShowing = false;

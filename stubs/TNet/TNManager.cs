@@ -197,10 +197,12 @@ public class TNManager : MonoBehaviour
     // Host hook: the Saved calls the channel keeps for a player who joins later (the last one per object and ID).
     public static TNet.List<Message> saved { get { return s.saved; } }
 
-    // Host hook: another phone's player joins the channel (the first one in the channel hosts it).
+    // Host hook: another phone's player joins the channel (the first one in the channel hosts it);
+    // null when the channel is full (SetPlayerLimit).
     public static Player RemotePlayerJoin(string name, object data = null)
     {
         Session st = s;
+        if (st.inChannel && st.members.Count >= st.playerLimit) return null;
         st.EnsurePump();
         Player p = new Player(st.nextPlayerID++, name);
         p.data = data;

@@ -107,7 +107,8 @@ namespace UnityEngine
         void LateUpdate()
         {
             stateTime += Time.deltaTime * speed / StateLength();
-            gameObject.SendMessage("OnAnimatorMove", SendMessageOptions.DontRequireReceiver);
+            foreach (var mb in GetComponents<MonoBehaviour>())
+                if (mb.enabled) Engine.Call(mb, "OnAnimatorMove", new object[0], out bool found);
         }
     }
 

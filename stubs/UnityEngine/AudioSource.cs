@@ -36,8 +36,8 @@ namespace UnityEngine
         public void Pause() { if (playing) paused = true; }
         public void UnPause() { paused = false; }
 
-        // A one-shot would only be heard: it changes nothing of the source.
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
+        // A one-shot would only be heard: it changes nothing of the source; the host reads Engine.OneShots.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { Engine.OneShots.Add(clip); }
 
         void OnEnable()
         {

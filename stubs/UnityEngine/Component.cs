@@ -7,7 +7,7 @@ namespace UnityEngine
         // Lifecycle state kept by the Engine: Awake sent, OnEnable sent (and not yet OnDisable), Start sent.
         internal bool m_Awoken, m_Live, m_Started;
 
-        internal override bool IsDead => m_Destroyed || m_GameObject == null || m_GameObject.m_Destroyed;
+        internal override bool IsDead => m_Destroyed || ReferenceEquals(m_GameObject, null) || m_GameObject.m_Destroyed;
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.transform;

@@ -42,8 +42,12 @@ namespace UnityEngine
             SystemInfo.locationService = supported;
         }
 
+        // The clips played with AudioSource.PlayOneShot, in order (the speaker is a device).
+        public static System.Collections.Generic.List<AudioClip> OneShots { get; } = new System.Collections.Generic.List<AudioClip>();
+
         static void DevicesReset()
         {
+            OneShots.Clear();
             Screen.w = 1280;
             Screen.h = 720;
             Screen.orientation = ScreenOrientation.LandscapeLeft;

@@ -29,8 +29,10 @@ namespace UnityEngine
         public static void Reset()
         {
             suspend = 0;
-            foreach (var go in objects.ToArray())
-                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
+            // A script's OnDisable/OnDestroy may make new objects (a singleton's Instance): those go too.
+            for (int pass = 0; pass < 4 && objects.Count > 0; pass++)
+                foreach (var go in objects.ToArray())
+                    if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
             foreach (var so in scriptables.ToArray()) DestroyNow(so);
             objects.Clear();
             scriptables.Clear();
@@ -161,6 +163,9 @@ namespace UnityEngine
 
         /// The app goes to the background (true) or comes back: OnApplicationPause to every live script.
         public static void ApplicationPause(bool paused) => Broadcast("OnApplicationPause", false, paused);
+
+        /// The app gains (true) or loses focus: OnApplicationFocus to every live script.
+        public static void ApplicationFocus(bool focused) => Broadcast("OnApplicationFocus", false, focused);
 
         // ---- state ----
 

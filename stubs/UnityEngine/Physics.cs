@@ -37,6 +37,7 @@ namespace UnityEngine
             public bool trigger;
             public Vector3 normal, point; // normal from b into a
             public float depth;
+            public Vector3 relative; // b's velocity minus a's at the impact, before the contact is resolved
         }
 
         static Dictionary<(int, int), Pair> contacts = new Dictionary<(int, int), Pair>();
@@ -86,6 +87,7 @@ namespace UnityEngine
                     if (ra == null && rb == null && !(trigger && (a is CharacterController || b is CharacterController))) continue;
                     Pair p = new Pair { a = a, b = b, trigger = trigger };
                     if (!Touch(a, b, out p.normal, out p.point, out p.depth)) continue;
+                    p.relative = (rb != null ? rb.velocity : Vector3.zero) - (ra != null ? ra.velocity : Vector3.zero);
                     if (!trigger && p.depth > 0f)
                     {
                         if (ra != null && rb != null) { ra.PushOut(p.normal, p.depth * 0.5f); rb.PushOut(-p.normal, p.depth * 0.5f); }
@@ -119,19 +121,17 @@ namespace UnityEngine
             }
             else
             {
-                SendTo(p.a, "OnCollision" + phase, Describe(p.a, p.b, p.normal, p.point, p.depth));
-                SendTo(p.b, "OnCollision" + phase, Describe(p.b, p.a, -p.normal, p.point, p.depth));
+                SendTo(p.a, "OnCollision" + phase, Describe(p.a, p.b, p.normal, p.point, p.relative));
+                SendTo(p.b, "OnCollision" + phase, Describe(p.b, p.a, -p.normal, p.point, -p.relative));
             }
         }
 
-        static Collision Describe(Collider self, Collider other, Vector3 normal, Vector3 point, float depth)
+        static Collision Describe(Collider self, Collider other, Vector3 normal, Vector3 point, Vector3 relative)
         {
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
             return new Collision
             {
                 m_Collider = other,
-                m_RelativeVelocity = vo - vs,
+                m_RelativeVelocity = relative,
                 m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_ThisCollider = self, m_OtherCollider = other } }
             };
         }

@@ -9,6 +9,8 @@ namespace UnityEngine
 
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
+
         public string text => Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF');
         public byte[] bytes => m_Bytes;
         public override string ToString() => text;

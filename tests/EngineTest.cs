@@ -17,4 +17,23 @@ public abstract class EngineTest : IDisposable
     {
         Engine.Reset();
     }
+
+    /// <summary>A UI button on the GUI layer, as the menus have them.</summary>
+    protected static GameObject Button(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.layer = LayerMask.NameToLayer("GUI");
+        go.AddComponent<BoxCollider>();
+        go.AddComponent<UIButton>();
+        return go;
+    }
+
+    /// <summary>The UI camera that clicks reach the buttons through.</summary>
+    protected static void UICameraObject()
+    {
+        GameObject cam = new GameObject("UI Root Camera");
+        cam.layer = LayerMask.NameToLayer("GUI");
+        cam.AddComponent<Camera>();
+        cam.AddComponent<UICamera>();
+    }
 }

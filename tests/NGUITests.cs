@@ -5,23 +5,6 @@ using Xunit;
 // scripts and delegates; a level change fades the screen, then loads.
 public class NGUITests : EngineTest
 {
-    static GameObject Button(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.layer = LayerMask.NameToLayer("GUI");
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<UIButton>();
-        return go;
-    }
-
-    static void UICameraObject()
-    {
-        GameObject cam = new GameObject("UI Root Camera");
-        cam.layer = LayerMask.NameToLayer("GUI");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<UICamera>();
-    }
-
     [Fact]
     public void ClickReachesTheButtonsScriptAndDelegates()
     {

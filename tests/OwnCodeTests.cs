@@ -6,23 +6,6 @@ using Xunit;
 // character passed on through PlayerPrefs, the premium lock, and the singletons.
 public class OwnCodeTests : EngineTest
 {
-    static GameObject Button(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.layer = LayerMask.NameToLayer("GUI");
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<UIButton>();
-        return go;
-    }
-
-    static void UICameraObject()
-    {
-        GameObject cam = new GameObject("UI Root Camera");
-        cam.layer = LayerMask.NameToLayer("GUI");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<UICamera>();
-    }
-
     static T Child<T>(Transform parent, string name) where T : Component
     {
         GameObject go = new GameObject(name);

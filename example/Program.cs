@@ -70,6 +70,7 @@ static class Program
         character.body = body;
         FBBIKController ik = go.AddComponent<FBBIKController>();
         ik.character = character;
+        ik.fbbik = go.AddComponent<RootMotion.FinalIK.FullBodyBipedIK>();
         ik.lookAt = go.AddComponent<RootMotion.FinalIK.LookAtIK>();
         ik.amplifier = go.AddComponent<RootMotion.FinalIK.Demos.Amplifier>();
         Engine.Register(ConstantKey.R_CharacterPath + "/" + name, go);
@@ -128,7 +129,7 @@ static class Program
             input.buttons = new List<UIButtonConfig> { attack };
             SinglePlayerController start = new GameObject("SinglePlayer").AddComponent<SinglePlayerController>();
             start.cameraMaskLayer = LayerMask.GetMask("Characters");
-            start.transform.position = new Vector3(0f, 0f, -2f);
+            start.transform.position = new Vector3(0f, 0f, -2f); // off the origin, where AIBrain's first goal stands
             UnityEngine.Object.Instantiate(raptorPrefab, new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
         });
         Frame();
@@ -138,14 +139,16 @@ static class Program
         Character you = fighters[0].brain is AIBrain ? fighters[1] : fighters[0];
         Character ai = you == fighters[0] ? fighters[1] : fighters[0];
         ((AIBrain)ai.brain).SetTarget(you); // the scene links the AI to the fighter it hunts
-        Console.WriteLine("Chosen: " + IZUtility.GetCharacterParameterFromPP().characterName + ". Battle: " + you.name + " (you) vs " + ai.name + " (AI)");
+        Console.WriteLine("Chosen: " + IZUtility.GetCharacterParameterFromPP().characterName + ". Battle: " + you.param.characterName + " (you) vs " + ai.param.characterName + " (AI)");
         Character loser = null;
+        HashSet<string> lines = new HashSet<string>(); // a swing touches with several colliders: one line per event and frame
+        Action<string> print = line => { if (lines.Add(line)) Console.WriteLine(line); };
         foreach (Character c in fighters)
         {
             Character fighter = c;
             ((CharacterBrain)c.brain).onDamage += (pos, force, health) =>
-                Console.WriteLine(string.Format("{0,6:F2}s  {1} is hit: health {2:F2}", Time.time, fighter.name, health));
-            ((CharacterBrain)c.brain).onHit += (pos, force) => Console.WriteLine(string.Format("{0,6:F2}s  {1} blocks", Time.time, fighter.name));
+                print(string.Format("{0,6:F2}s  {1} is hit: health {2:F2}", Time.time, fighter.param.characterName, health));
+            ((CharacterBrain)c.brain).onHit += (pos, force) => print(string.Format("{0,6:F2}s  {1} blocks", Time.time, fighter.param.characterName));
             c.onDeath += dead => loser = (Character)dead;
         }
 
@@ -167,6 +170,6 @@ static class Program
         }
         Character winner = loser == you ? ai : you;
         Console.WriteLine(string.Format("{0} is down ({1:F2}, dying: {2}). {3} wins with {4:F2} health, after {5} Attack presses, in {6:F1} s.",
-            loser.name, loser.param.health, loser.body.State.isDying, winner.name, winner.param.health, presses, Time.time));
+            loser.param.characterName, loser.param.health, loser.body.State.isDying, winner.param.characterName, winner.param.health, presses, Time.time));
     }
 }

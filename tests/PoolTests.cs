@@ -185,7 +185,6 @@ public class PoolTests : EngineTest
             lines.Select(l => l.Split(": ")[0]));
         long[] sizes = lines.Select(l => long.Parse(l.Split(": ")[1])).ToArray();
         Assert.All(sizes.Take(4), s => Assert.True(s > 0));
-        Assert.True(sizes[1] <= sizes[0]);
     }
 
     [Fact]

@@ -12,8 +12,6 @@ public class UIPanel : UIRect
 
     public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 
-    public Vector4 baseClipRegion { get { return mClipRegion; } set { mClipRegion = value; } }
-
     /// <summary>The clip region as it stands now: the base region moved by clipOffset.</summary>
     public Vector4 finalClipRegion
     {

@@ -33,8 +33,6 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>The factor's change per second, its sign the direction.</summary>
     public float amountPerDelta { get { return (duration > 0f ? 1f / duration : 1000f) * mSign; } }
 
-    public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
     public Direction direction { get { return mSign < 0f ? Direction.Reverse : Direction.Forward; } }
 
     protected virtual void Update()

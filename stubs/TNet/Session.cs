@@ -32,7 +32,6 @@ namespace TNet
         internal string joinLevel;
         internal int timeout, udpPort, playerLimit = 65535;
         internal int creatingOwner;
-        internal uint lastUID;
         internal List<TNManager.Message> sent = new List<TNManager.Message>();
 
         // Server and its channel: members in the order they joined (the first one hosts)

@@ -6,13 +6,10 @@ using UnityEngine;
 
 public class TNObject : MonoBehaviour
 {
-    uint mUID;
     int mOwner;
     bool mPersistent;
     System.Collections.Generic.List<CachedFunc> mRFCs;
     internal bool rebuildMethodList = true;
-
-    public uint uid { get { return mUID; } }
 
     // Objects nobody created (the scene's own) belong to the channel's host.
     public int ownerID { get { return mOwner != 0 ? mOwner : TNManager.hostID; } }
@@ -22,7 +19,6 @@ public class TNObject : MonoBehaviour
     void Awake()
     {
         Session st = Session.current;
-        mUID = ++st.lastUID;
         if (st.creatingOwner != 0) mOwner = st.creatingOwner;
     }
 

@@ -40,8 +40,6 @@ namespace UnityEngine
             }
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
-
         public static int NameToLayer(string layerName)
         {
             string[] n = Names;

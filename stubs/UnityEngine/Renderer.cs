@@ -14,12 +14,6 @@ namespace UnityEngine
             set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])shared.Clone(); }
-            set { shared = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
         // A renderer with no material gets a default one, as a new primitive has.
         public Material material
         {

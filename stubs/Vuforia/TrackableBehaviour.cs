@@ -27,20 +27,10 @@ namespace Vuforia
             get { return mTrackableName; }
         }
 
-        public Status CurrentStatus
-        {
-            get { return mStatus; }
-        }
-
         public void RegisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
         {
             if (!mHandlers.Contains(trackableEventHandler))
                 mHandlers.Add(trackableEventHandler);
-        }
-
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
-        {
-            return mHandlers.Remove(trackableEventHandler);
         }
 
         // Host hook: the AR camera sees/loses the marker.

@@ -1,6 +1,5 @@
 // Not a TNet type: the state TNet keeps in its client, its game server and its lobby, held here in one
-// object for this one process. It starts over after Engine.Reset (a fresh persistentDataPath, or its
-// TNManager object destroyed).
+// object for this one process. It starts over at Engine.Reset.
 using UnityEngine;
 
 namespace TNet
@@ -13,14 +12,16 @@ namespace TNet
         {
             get
             {
-                if (mCurrent == null || mCurrent.dataPath != Application.persistentDataPath ||
-                    ((object)mCurrent.pump != null && mCurrent.pump == null))
-                    mCurrent = new Session();
+                if (mCurrent == null) mCurrent = new Session();
                 return mCurrent;
             }
         }
 
-        string dataPath = Application.persistentDataPath;
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void HookReset()
+        {
+            Engine.Resetting += delegate { mCurrent = null; };
+        }
         internal TNManager pump;
 
         // Client

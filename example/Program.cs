@@ -107,6 +107,7 @@ static class Program
 
         GameObject raptorPrefab = null;
         UIButtonConfig attack = null;
+        TweenScale finish = null;
         TrackableBehaviour marker = null;
         Engine.Build(() =>
         {
@@ -131,6 +132,10 @@ static class Program
             start.cameraMaskLayer = LayerMask.GetMask("Characters");
             start.transform.position = new Vector3(0f, 0f, -2f); // off the origin, where AIBrain's first goal stands
             UnityEngine.Object.Instantiate(raptorPrefab, new Vector3(0f, 0f, 4f), Quaternion.Euler(0f, 180f, 0f));
+            finish = new GameObject("FinishPanel").AddComponent<TweenScale>(); // the finish panel grows in when a fighter dies
+            finish.enabled = false;
+            finish.transform.localScale = finish.from = Vector3.zero;
+            new GameObject("GUI").AddComponent<GUIController>().tweenFinishPanel = finish;
         });
         Frame();
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
@@ -138,7 +143,6 @@ static class Program
         Character[] fighters = UnityEngine.Object.FindObjectsOfType<Character>();
         Character you = fighters[0].brain is AIBrain ? fighters[1] : fighters[0];
         Character ai = you == fighters[0] ? fighters[1] : fighters[0];
-        ((AIBrain)ai.brain).SetTarget(you); // the scene links the AI to the fighter it hunts
         Console.WriteLine("Chosen: " + IZUtility.GetCharacterParameterFromPP().characterName + ". Battle: " + you.param.characterName + " (you) vs " + ai.param.characterName + " (AI)");
         Character loser = null;
         HashSet<string> lines = new HashSet<string>(); // a swing touches with several colliders: one line per event and frame
@@ -171,5 +175,6 @@ static class Program
         Character winner = loser == you ? ai : you;
         Console.WriteLine(string.Format("{0} is down ({1:F2}, dying: {2}). {3} wins with {4:F2} health, after {5} Attack presses, in {6:F1} s.",
             loser.param.characterName, loser.param.health, loser.body.State.isDying, winner.param.characterName, winner.param.health, presses, Time.time));
+        Console.WriteLine("Finish panel: " + (finish.transform.localScale == Vector3.one ? "shown" : "not shown"));
     }
 }

@@ -38,6 +38,15 @@ public class SinglePlayerController : MonoBehaviour {
 		instanceCharacter.sight.fieldOfViewAngle = 115;
 		instanceCharacter.sight.alsoTrigger = true;
 		instanceCharacter.sight.viewRangeCollider.radius = 20;
+
+		// Every AI opponent in the scene hunts the spawned character; whoever dies first ends the game.
+		AbstractCharacter player = instanceGo.GetComponent<AbstractCharacter>();
+		foreach(AIBrain ai in FindObjectsOfType<AIBrain>()) {
+			AbstractCharacter opponent = ai.GetComponent<AbstractCharacter>();
+			ai.SetTarget(player);
+			player.onDeath += dead => GUIController.Instance.FinishGame(opponent, dead);
+			opponent.onDeath += dead => GUIController.Instance.FinishGame(player, dead);
+		}
 	}
 	
 	public void OnTrackingFound(){

@@ -230,8 +230,13 @@ public class BattleTests : EngineTest
     {
         AIBrain raptor = null;
         AIBrainFollowTarget pet = null;
+        TweenScale finish = null;
         Engine.Build(() =>
         {
+            finish = new GameObject("FinishPanel").AddComponent<TweenScale>();
+            finish.enabled = false;
+            finish.to = Vector3.one * 2f;
+            new GameObject("GUI").AddComponent<GUIController>().tweenFinishPanel = finish;
             BattleScene.Prefab<CharacterBrain, Character>("TRex", 8f, 6f, 5f, true);
             GameObject ai = BattleScene.Prefab<AIBrain, Character>("Raptor", 6f, 4f, 8f, false);
             GameObject follower = BattleScene.Prefab<AIBrainFollowTarget, Character>("Pet", 2f, 2f, 6f, false);
@@ -242,8 +247,7 @@ public class BattleTests : EngineTest
         BattleScene.Run(0.2f);
         AbstractCharacter player = Player().GetComponent<AbstractCharacter>();
         player.transform.position = new Vector3(0f, 0f, -2f); // a path is planned once the target is 1 from the last goal (at first the origin)
-        raptor.SetTarget(player);
-        pet.SetTarget(player);
+        pet.SetTarget(player); // the single-player start hands the player to the AIBrain alone
         raptor.tacticPercentage = 0;
         BattleScene.Run(1f);
         Assert.InRange(raptor.transform.position.z, 5f, 7f); // coming on
@@ -266,6 +270,13 @@ public class BattleTests : EngineTest
         raptor.tacticPercentage = 100;
         BattleScene.Run(1.5f);
         Assert.True(body.State.isAttacking);
+
+        player.transform.position = raptor.transform.position + raptor.transform.forward * 1.3f; // face to face
+        player.param.health = 0.1f; // the next hit kills: the finish panel comes
+        Assert.Equal(Vector3.one, finish.transform.localScale);
+        BattleScene.Run(4f);
+        Assert.True(player.body.State.isDying);
+        Assert.Equal(Vector3.one * 2f, finish.transform.localScale);
     }
 
     [Fact]

@@ -66,8 +66,10 @@ public class DataMiningRecorder : MonoBehaviour {
         if (s != null)
         {
             s.Stop();
-            // Whole seconds only: 2999 ms adds 2.
+            // Whole seconds only: 2999 ms adds 2. Reset once added, so the second of quit and
+            // destroy adds nothing.
             timer += s.ElapsedMilliseconds / 1000;
+            s.Reset();
 
             // Nothing is saved, counter included, while the total is still 0.
             if (timer > 0)

@@ -123,15 +123,20 @@ public class DataMiningTrackableEventHandler : MonoBehaviour,
 
     private void OnTrackingLost()
     {
-        s.Stop();
-        // Whole seconds only: a 2999 ms sighting adds 2.
-        timer += s.ElapsedMilliseconds / 1000;
-        UnityEngine.Debug.Log("ImageTarget zenroFenAR_" + mTrackableBehaviour.TrackableName + " last detected duration : " + s.ElapsedMilliseconds / 1000 + " seconds.");
-        UnityEngine.Debug.Log("Detected zenroFenAR_" + counter + " times since application launch, total detected duration: " + timer + " seconds ");
+        // Only a timed sighting is added and saved: the AR camera's first report comes before any
+        // sighting, while the stored totals are not read yet.
+        if (s.IsRunning)
+        {
+            s.Stop();
+            // Whole seconds only: a 2999 ms sighting adds 2.
+            timer += s.ElapsedMilliseconds / 1000;
+            UnityEngine.Debug.Log("ImageTarget zenroFenAR_" + mTrackableBehaviour.TrackableName + " last detected duration : " + s.ElapsedMilliseconds / 1000 + " seconds.");
+            UnityEngine.Debug.Log("Detected zenroFenAR_" + counter + " times since application launch, total detected duration: " + timer + " seconds ");
 
-        // Saved at every loss, not only at teardown.
-        PlayerPrefs.SetFloat("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer", timer);
-        PlayerPrefs.SetInt("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter", counter);
+            // Saved at every loss, not only at teardown.
+            PlayerPrefs.SetFloat("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer", timer);
+            PlayerPrefs.SetInt("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter", counter);
+        }
 
         // Only renderers are toggled here; colliders keep their state.
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);

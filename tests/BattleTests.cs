@@ -86,8 +86,7 @@ public class BattleTests : EngineTest
         Assert.True(pony.sight.alsoTrigger);
         Assert.Equal(20f, pony.sight.viewRangeCollider.radius);
 
-        marker.SetStatus(TrackableBehaviour.Status.NOT_FOUND); // at startup, before the marker was ever seen
-        Assert.False(Pause.isPaused);
+        Assert.False(Pause.isPaused); // the AR camera's first report, before the marker was ever seen
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
         marker.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
         Assert.True(Pause.isPaused);

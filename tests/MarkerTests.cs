@@ -193,6 +193,10 @@ public class MarkerTests : EngineTest
             recorder.AddComponent<DataMiningRecorder>().eventName = "builder";
         });
         Engine.Frame();
+        // The AR camera's first report, before any sighting: the stored totals stay, the content hides.
+        Assert.Equal(5f, PlayerPrefs.GetFloat("zenroFenAR_Ponytimer"));
+        Assert.Equal(2, PlayerPrefs.GetInt("zenroFenAR_Ponycounter"));
+        Assert.False(content.enabled);
 
         // A 1.5 s sighting adds 1 whole second to the stored total and counts one more view.
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
@@ -208,7 +212,8 @@ public class MarkerTests : EngineTest
         Assert.Equal(6f, PlayerPrefs.GetFloat("zenroFenAR_Ponytimer"));
         Assert.Equal(4, PlayerPrefs.GetInt("zenroFenAR_Ponycounter"));
 
-        // The recorder stores the time its scene lived when it goes.
+        // The recorder stores the time its scene lived when the game quits, and adds nothing more when it goes.
+        Engine.Quit();
         Object.Destroy(recorder);
         Engine.Frame();
         Assert.Equal(1f, PlayerPrefs.GetFloat("buildertimer"));

@@ -1,4 +1,5 @@
-// Stands in for Vuforia's TrackableBehaviour (AR SDK): a marker the AR camera can see; the host sets its status.
+// Stands in for Vuforia's TrackableBehaviour (AR SDK): a marker the AR camera can see; the host sets its status,
+// and a handler hears the current one when it registers.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -30,7 +31,11 @@ namespace Vuforia
         public void RegisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
         {
             if (!mHandlers.Contains(trackableEventHandler))
+            {
                 mHandlers.Add(trackableEventHandler);
+                // The AR camera tells a new handler the current status at once.
+                trackableEventHandler.OnTrackableStateChanged(mStatus, mStatus);
+            }
         }
 
         // Host hook: the AR camera sees/loses the marker.

@@ -238,8 +238,11 @@ public class LANARController : TNBehaviour
         Debug.Log("WaitPlayer2 finish, let the match begins!!!");
 
         // Removes the count added in OnNetworkPlayerJoin; if the new player is not tracking, their
-        // own RFC 2 has already added it back.
-        trackingLostCounter--;
+        // own RFC 2 has already added it back. Guarded like OnNetworkTrackingFound, because the new
+        // player's RFC 1 may already have removed it within the grace.
+        if(trackingLostCounter > 0){
+            trackingLostCounter--;
+        }
         pauseMessage = "Please wait, your opponent lost the marker";
         WaitingRoutine.ChangeCurrentWaitingText(pauseMessage);        
 	}	

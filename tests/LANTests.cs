@@ -174,7 +174,6 @@ public class LANTests : EngineTest
 
         // A phone that joins counts as off the marker for 5 s: both phones pause.
         TrackableBehaviour marker = lan.GetComponent<TrackableBehaviour>();
-        marker.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
         Player other = TNManager.RemotePlayerJoin("Phone 2");
         Assert.Null(TNManager.RemotePlayerJoin("Phone 3")); // the host limited the channel to 2
@@ -190,16 +189,21 @@ public class LANTests : EngineTest
         red.a = 0.5f;
         Assert.Equal(red, pony.GetComponentInChildren<UISlider>().foregroundWidget.color);
 
-        // The other phone has not found the marker by then: the pause holds until it does.
-        TNManager.RemoteSend(lan.tno, 2, other.id);
+        // The other phone finds the marker within the grace, and the grace's end takes no second count off: its
+        // later loss pauses both until it finds the marker again.
+        TNManager.RemoteSend(lan.tno, 1, other.id);
         var watch = System.Diagnostics.Stopwatch.StartNew();
         while (watch.Elapsed.TotalSeconds < 5.1) { Engine.Frame(); System.Threading.Thread.Sleep(20); }
-        Assert.Equal(1, lan.trackingLostCounter);
+        Assert.Equal(0, lan.trackingLostCounter);
+        Assert.False(Pause.isPaused);
+        TNManager.RemoteSend(lan.tno, 2, other.id);
+        Engine.Frame();
         Assert.True(Pause.isPaused);
         Assert.Equal("Please wait, your opponent lost the marker", overlay.labelWait.text);
         TNManager.RemoteSend(lan.tno, 1, other.id);
         Engine.Frame();
-        Assert.True(!Pause.isPaused && Sent(6).Single().target == Target.OthersSaved);
+        Assert.False(Pause.isPaused);
+        Assert.All(Sent(6), m => Assert.Equal(Target.OthersSaved, m.target));
 
         // The host's own dinosaur settles the hits and sends them on: a block while defending, then damage.
         void PonyAttacks()

@@ -105,6 +105,7 @@ public class SaveItem : MonoBehaviour {
 			currentHairsColor = hairs [0].GetComponentInChildren<Renderer> ().material.color;
 			currentTailColor = tails [0].GetComponentInChildren<Renderer> ().material.color;
 			currentEyesColor = eyes.GetComponentInChildren<Renderer> ().material.color;
+			currentTattooColor = tattoo.GetComponentInChildren<Renderer> ().material.color;
 			currentHornColor = horn.GetComponentInChildren<Renderer> ().material.color;
 			currentWingsColor = wings.GetComponentInChildren<Renderer> ().material.color;
 

@@ -171,6 +171,7 @@ public class BuilderTests : EngineTest
             item.tails = Parts(pony, "Tail", E_ObjectType.TAIL, 2);
             item.eyes = Parts(pony, "Eyes", E_ObjectType.EYES)[0];
             item.tattoo = Parts(pony, "Mark", E_ObjectType.MARK)[0];
+            item.tattoo.GetComponent<Renderer>().sharedMaterial.color = new Color(1f, 0.8f, 0.2f, 1f);
             item.horn = Parts(pony, "Horn", E_ObjectType.HORN)[0];
             item.wings = Parts(pony, "Wings", E_ObjectType.WINGS)[0];
             item.eyesTextures = new Texture[] { new Texture2D(2, 2), new Texture2D(2, 2) };
@@ -220,6 +221,7 @@ public class BuilderTests : EngineTest
         Assert.True(pony.bodies[0].activeSelf && pony.hairs[0].activeSelf);
         Assert.False(pony.bodies[1].activeSelf || pony.hairs[2].activeSelf || pony.horn.activeSelf || pony.wings.activeSelf);
         Assert.Same(pony.eyesTextures[0], pony.eyes.GetComponent<Renderer>().material.mainTexture);
+        Assert.Equal(new Color(1f, 0.8f, 0.2f, 1f), pony.tattoo.GetComponent<Renderer>().material.color); // the mark's own colour
 
         // A double tap on the mane selects it and opens its panels; the buttons change it.
         SelectItem mane = pony.hairs[0].GetComponentInParent<SelectItem>();
@@ -255,6 +257,7 @@ public class BuilderTests : EngineTest
         Assert.True(pony.hairs[2].activeSelf && pony.wings.activeSelf && pony.horn.activeSelf);
         Assert.False(pony.hairs[0].activeSelf);
         Assert.Equal(Color.red, pony.hairs[2].GetComponent<Renderer>().material.color);
+        Assert.Equal(new Color(1f, 0.8f, 0.2f, 1f), pony.tattoo.GetComponent<Renderer>().material.color);
     }
 
     // A framed picture that gestures move, scale, turn and delete; it saves its frame colour.

@@ -125,7 +125,9 @@ public class PoolManager : MonoBehaviour {
 			CreateObj();
 
 			if (hardLimit && used.Count > maxObjectsHardLimits) {
-				Destroy (used.Values.First ().gameObject);
+				PoolObject oldest = used.Values.First ();
+				used.Remove (oldest.GetInstanceID ());
+				Destroy (oldest.gameObject);
 			}
 		}
 

@@ -73,8 +73,13 @@ public class PoolTests : EngineTest
         Assert.True(extra.gameObject.activeSelf);
         Assert.True(got[0] == null);
         Assert.All(got.Skip(1), o => Assert.True(o != null));
+        // Each later get past the limit destroys one more in use: five stay alive.
+        pool.GetObject();
+        pool.GetObject();
+        Engine.Frame();
+        GameObject[] all = pool.GetComponentsInChildren<PoolObject>(true).Select(o => o.gameObject).ToArray();
+        Assert.Equal(5, all.Length);
 
-        GameObject[] all = got.Skip(1).Append(extra).Select(o => o.gameObject).ToArray();
         pool.ClearPool();
         Engine.Frame();
         Assert.All(all, o => Assert.True(o == null));

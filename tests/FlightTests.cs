@@ -19,15 +19,16 @@ public class FlightTests : EngineTest
     }
 
     // The battle screen's scene: camera, joystick, the fly and life-size buttons with their icons, a winged pony
-    // (flight controller, fly sounds, life size, agent) placed on the marker and a pet.
-    static UIElementController Screen(bool canFly)
+    // (flight controller, fly sounds, life size, agent) and a pet; onMarker: a marker that the pony places itself on.
+    static UIElementController Screen(bool canFly, bool onMarker = false)
     {
         UIElementController ui = null;
         Engine.Build(() =>
         {
-            GameObject prefab = BattleScene.Prefab<CharacterBrain, Character>("Pony", 4f, 3f, 9f, true);
+            if (onMarker) new GameObject("ImageTarget").AddComponent<Vuforia.TrackableBehaviour>().gameObject.AddComponent<TrackableEventHandler>();
+            GameObject prefab = BattleScene.Prefab<CharacterBrain, CharacterCustomize>("Pony", 4f, 3f, 9f, true);
             prefab.GetComponent<Rigidbody>().useGravity = false;
-            prefab.GetComponent<Character>().param.canFly = canFly;
+            prefab.GetComponent<CharacterCustomize>().param.canFly = canFly;
             ClipAudio flap = ScriptableObject.CreateInstance<ClipAudio>();
             flap.clipName = "roar";
             flap.audioClip = wings;
@@ -68,8 +69,9 @@ public class FlightTests : EngineTest
     [Fact]
     public void FlyButtonTakesOffRisesAndLands()
     {
-        UIElementController ui = Screen(true);
+        UIElementController ui = Screen(true, true);
         Transform pony = ui.character.transform;
+        Assert.Equal(0.01f, pony.position.y); // on the marker
         Animator animator = pony.GetComponent<Animator>();
         NGUIJoystick stick = Object.FindObjectOfType<NGUIJoystick>();
 
@@ -81,7 +83,7 @@ public class FlightTests : EngineTest
         Assert.False(ui.flyIcon.activeSelf);
         BattleScene.Run(0.1f);
         Assert.Same(flight, animator.runtimeAnimatorController); // after the 0.05 s transition
-        Assert.Equal(0f, pony.position.y); // rising waits risingDelay (1 s)
+        Assert.Equal(0.01f, pony.position.y); // rising waits risingDelay (1 s)
         stick.position = new Vector2(0f, 1f);
         BattleScene.Run(1.5f);
         Assert.True(Heard(wings)); // wing beats: the fly sounds took over
@@ -102,8 +104,8 @@ public class FlightTests : EngineTest
         Assert.True(ui.flyButton.isEnabled);
         Assert.True(ui.lifeSizeButton.isEnabled); // offered again once landed
         Assert.True(ui.flyIcon.activeSelf);
-        BattleScene.Run(1.5f);
-        Assert.Equal(0f, pony.position.y, 2);
+        BattleScene.Run(2f);
+        Assert.Equal(0.01f, pony.position.y, 3); // back at its start height
     }
 
     [Fact]

@@ -113,6 +113,7 @@ namespace UnityEngine
                 }
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
+            bool wasLive = Live;
             m_Parent?.m_Children.Remove(this);
             m_Parent = parent;
             parent?.m_Children.Add(this);
@@ -122,8 +123,11 @@ namespace UnityEngine
                 rotation = rot;
                 localScale = parent == null ? scale : Divide(scale, parent.lossyScale);
             }
-            Engine.Refresh(m_GameObject);
+            // As in Unity, a new parent wakes, enables or disables scripts only when the object's activity changes.
+            if (Live != wasLive) Engine.Refresh(m_GameObject);
         }
+
+        bool Live => m_GameObject.activeInHierarchy && !m_GameObject.IsAsset;
 
         public Transform root
         {

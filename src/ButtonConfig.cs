@@ -44,9 +44,7 @@ public class ButtonConfig {
 	public void Update(){
 		if(!button.isEnabled) {
 			if(elapsedTime < timeBeforeNextButton) {
-				// Dividing by the cooldown makes it last timeBeforeNextButton² seconds; with 2.5
-				// that is about 6.25 s.
-				elapsedTime += Time.deltaTime / timeBeforeNextButton;
+				elapsedTime += Time.deltaTime;
 			} else {
 				_isClicked = false;
 				button.isEnabled = true;

@@ -207,7 +207,7 @@ public class PoolTests : EngineTest
         Engine.Frame();
         GameObject button = config.button.gameObject;
 
-        // Without subscribers the click waits for UseButton; the button cools down for 2² seconds.
+        // Without subscribers the click waits for UseButton; the button cools down for 2 seconds.
         UICamera.Notify(button, "OnClick", null);
         Assert.Contains("OnClick Fire", Engine.Logs);
         Assert.True(config.isClicked);
@@ -216,7 +216,7 @@ public class PoolTests : EngineTest
         Assert.False(config.UseButton());
         UICamera.Notify(button, "OnClick", null);
         Assert.False(config.isClicked);
-        Engine.Run(3.9f);
+        Engine.Run(1.9f);
         Assert.False(config.button.isEnabled);
         Engine.Run(0.2f);
         Assert.True(config.button.isEnabled);

@@ -51,9 +51,9 @@ public abstract class AbstractInputController : MonoBehaviour {
 
     public virtual List<InputCommand> GetSequenceButtons(float timeRange)
     {
-        // Returns commands whose window ended more than timeRange seconds before now. Example:
-        // timestamp 10, window 0.2, timeRange 1 is returned once Time.time exceeds 11.2.
-        return history.FindAll(i => i.timestamp + i.timeWindow < Time.time - timeRange);
+        // Returns commands whose window is still open or ended at most timeRange seconds before
+        // now. Example: timestamp 10, window 0.2, timeRange 1 is returned until Time.time exceeds 11.2.
+        return history.FindAll(i => i.timestamp + i.timeWindow >= Time.time - timeRange);
     }
 
     public virtual bool SetButton(string buttonName, bool enable, bool force = false)

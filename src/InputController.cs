@@ -115,9 +115,9 @@ public class InputController : AbstractInputController {
 	}
 					
 	public override List<InputCommand> GetSequenceButtons (float timeRange) {
-		// Keeps entries whose window closed more than timeRange seconds ago; the history is left
-		// unchanged.
-		return history.FindAll(i => i.timestamp + i.timeWindow < Time.time - timeRange);
+		// Keeps entries whose window is still open or closed at most timeRange seconds ago; the
+		// history is left unchanged.
+		return history.FindAll(i => i.timestamp + i.timeWindow >= Time.time - timeRange);
 	}
 	
 	public override bool SetButton(string playerBtnName, bool enable, bool force) {

@@ -35,11 +35,11 @@ public class ProxyInputController : AbstractInputController {
     }
 
     /// <summary>
-    /// Same filter as the base: commands whose window ended more than timeRange seconds ago.
+    /// Same filter as the base: commands whose window ended at most timeRange seconds ago.
     /// </summary>
     public override List<InputCommand> GetSequenceButtons(float timeRange)
     {
-        return history.FindAll(i => i.timestamp + i.timeWindow < Time.time - timeRange);
+        return history.FindAll(i => i.timestamp + i.timeWindow >= Time.time - timeRange);
     }
 
     /// <summary>

@@ -21,10 +21,15 @@ public class InputControllerTests : EngineTest
         Engine.Frame(0.02f);
         Assert.Equal(new[] { "Attack2", "Attack3", "Attack4" }, input.history.Select(c => c.buttonName));
         Assert.All(input.history, c => Assert.True(c.active));
+        Assert.Equal(3, input.GetSequenceButtons(1f).Count); // a combo reads the last second's commands
+        InputController pad = new GameObject("Pad").AddComponent<InputController>();
+        pad.history.AddRange(input.history);
+        Assert.Equal(3, pad.GetSequenceButtons(1f).Count);
 
         Engine.Run(0.3f, 0.02f);
         Assert.Equal(3, input.history.Count);
         Assert.All(input.history, c => Assert.False(c.active));
+        Assert.Empty(input.GetSequenceButtons(0.05f));
 
         Engine.Run(0.5f, 0.02f);
         Assert.Empty(input.history);

@@ -37,13 +37,15 @@ public class SaveItem : MonoBehaviour {
 	GUIControllerCustomize guiControllerCustomize;
 	
 	protected virtual void Awake () {
-		// Registration happens in Awake, so only items awakened before Save runs get written out.
-		SaveSceneManager.Instance.itemList.Add (this);
 		// Strips the last 7 characters, a length taken from the root's name rather than this
 		// object's own, so an object whose name is shorter than the root's throws here.
 		rootName = gameObject.name.Substring (0,transform.root.name.Length - 7);
 		
 		guiControllerCustomize = FindObjectOfType (typeof(GUIControllerCustomize)) as GUIControllerCustomize;
+	}
+	void OnEnable () {
+		// Registration happens on enable, so an item disabled and enabled again is still written out.
+		SaveSceneManager.Instance.itemList.Add (this);
 	}
 	void OnDisable () {
 		// While the manager is being torn down the list is left alone, so items disabled during

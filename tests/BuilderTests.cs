@@ -240,6 +240,8 @@ public class BuilderTests : EngineTest
         Assert.False(mane.isSelected);
         Assert.Equal(AnimationOrTween.Direction.Reverse, gui.maneContainer.direction);
 
+        pony.gameObject.SetActive(false); // hidden and shown again, it is still saved
+        pony.gameObject.SetActive(true);
         Click(save);
         Assert.Equal("Saving", Prime31.EtceteraAndroid.progressDialogMessage);
         Assert.Contains("\"prefab\":\"Pony\",\"name\":\"Pony(Clone)\",\"body\":0,\"mane\":2,", PlayerPrefs.GetString("RobotSave1"));

@@ -37,9 +37,8 @@ public class SaveItem : MonoBehaviour {
 	GUIControllerCustomize guiControllerCustomize;
 	
 	protected virtual void Awake () {
-		// Strips the last 7 characters, a length taken from the root's name rather than this
-		// object's own, so an object whose name is shorter than the root's throws here.
-		rootName = gameObject.name.Substring (0,transform.root.name.Length - 7);
+		// The root's name without the "(Clone)" that Instantiate adds.
+		rootName = transform.root.name.Replace ("(Clone)", string.Empty);
 		
 		guiControllerCustomize = FindObjectOfType (typeof(GUIControllerCustomize)) as GUIControllerCustomize;
 	}

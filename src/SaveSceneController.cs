@@ -390,9 +390,7 @@ public class SaveSceneManager : IZSingleton<SaveSceneManager> {
 	public GameObject GetPrefab(string objName){
 			
 		ponyPosition = new Vector3 (0f, 0f, -13f);
-		// An all-zero quaternion is not a unit rotation; Unity's handling of it is whatever
-		// Instantiate makes of it.
-		ponyRotation = new Quaternion (0f, 0f, 0f, 0f);
+		ponyRotation = Quaternion.identity;
 			
 		GameObject templateToLoad = Resources.Load ("Prefab/" + objName, typeof(GameObject)) as GameObject;
 		// Instantiate the gameobject

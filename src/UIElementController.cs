@@ -41,9 +41,7 @@ public class UIElementController : MonoBehaviour {
 		this.character = character;
 		AbstractCharacter c = character.GetComponent<AbstractCharacter>();
 		if(c != null) {
-			if(!c.param.canFly) {
-				flyButton.gameObject.SetActive(false);
-			}
+			flyButton.gameObject.SetActive(canFly);
 		}
 	}
 

@@ -147,6 +147,10 @@ public class FlightTests : EngineTest
     [Fact]
     public void ACharacterThatCannotFlyHasNoFlyButton()
     {
-        Assert.False(Screen(false).flyButton.gameObject.activeSelf);
+        UIElementController ui = Screen(false);
+        Assert.False(ui.flyButton.gameObject.activeSelf);
+        ui.character.GetComponent<AbstractCharacter>().param.canFly = true; // given wings, as a loaded save does
+        ui.SetCharacter(ui.character, true);
+        Assert.True(ui.flyButton.gameObject.activeSelf);
     }
 }

@@ -18,7 +18,7 @@ public class TouchInput : MonoBehaviour
         lastSelected = gameObject;
     }
 
-    void FixedUpdate()
+    void Update()
     {
         //if there are touches
         if (Input.touchCount > 0)
@@ -115,6 +115,7 @@ public class TouchInput : MonoBehaviour
             if (lastSelected != hit.transform.gameObject)
             {
                 lastSelected.SendMessage("OnRelease", SendMessageOptions.DontRequireReceiver);
+                lastSelected = hit.transform.gameObject;
             }
             else
             {

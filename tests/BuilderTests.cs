@@ -482,5 +482,17 @@ public class BuilderTests : EngineTest
         }
         Assert.Equal(new[] { "press", "click", "release", "press", "release" }, lamp.got);
         Assert.Empty(wall.got);
+
+        // At 25 frames a second (two physics steps a frame) a finger slid from the lamp onto the wall, now
+        // on the mask, presses and releases the lamp once and clicks the wall.
+        wall.gameObject.layer = lamp.gameObject.layer;
+        lamp.got.Clear();
+        foreach (float x in new[] { 640f, 1200f, 1200f })
+        {
+            Engine.SetTouches(new Touch { position = new Vector2(x, 360f), phase = x < 1000f ? TouchPhase.Began : TouchPhase.Moved });
+            Engine.Frame(0.04f);
+        }
+        Assert.Equal(new[] { "press", "release" }, lamp.got);
+        Assert.Equal(new[] { "click", "click" }, wall.got);
     }
 }

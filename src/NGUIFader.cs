@@ -36,7 +36,7 @@ public class NGUIFader : IZSingleton<NGUIFader> {
         }
 		
 		//center of UICamera
-		Transform nguiCam = UICamera.FindCameraForLayer(LayerMask.NameToLayer(NGUILayer)).transform;
+		UICamera nguiCam = UICamera.FindCameraForLayer(LayerMask.NameToLayer(NGUILayer));
 		// The fader is moved under the UI camera so it takes its scale, position and anchor. Then
 		// it is unparented so it does not stay under that camera.
 		if (nguiCam) //can find any UI Camera? We created a new parent to NGUIFader and update all parameters

@@ -147,6 +147,7 @@ public class UIButtonConfig : UIButton {
                 if (onPress != null)
                     onPress(isPressing);
 
+                UIButton.current = null;
                 tPress = 0f;
             }
         }

@@ -123,8 +123,12 @@ public class mainMenuController : MonoBehaviour
 	public void OnBuy()
 	{
 		// If the probe failed, an alert is shown instead of the page; a stored address wins over
-		// the built-in page.
-		if (!string.IsNullOrEmpty(www.error))
+		// the built-in page. A probe still running is waited for first.
+		if (!www.isDone)
+		{
+			StartCoroutine(checkConnections());
+		}
+		else if (!string.IsNullOrEmpty(www.error))
 		{
 			EtceteraAndroid.showAlert(errorText, interneterrorText, dismissText);
 		}

@@ -43,6 +43,8 @@ public class snapShotLoader : MonoBehaviour {
 		else
 		{
 			yield return new WaitForEndOfFrame();
+			// www.texture makes a new texture each time; the previous snapshot's is freed.
+			Destroy(snapShotTexture.mainTexture);
 			snapShotTexture.mainTexture = www.texture;
 			yield return new WaitForEndOfFrame();
 			window.enabled = true;

@@ -16,6 +16,8 @@ public class BattleLoaderTrackableEventHandler : MonoBehaviour,ITrackableEventHa
     public string sceneToLoad;
 
     public bool isIAM;
+
+    private bool isLoading;
     #region PUBLIC_METHODS
 		
     /// <summary>
@@ -74,8 +76,13 @@ public class BattleLoaderTrackableEventHandler : MonoBehaviour,ITrackableEventHa
             PlayerPrefs.DeleteKey("IAM");
         }
 
-        // Every change into DETECTED or TRACKED starts another load coroutine.
-        StartCoroutine(DelayedSceneLoad());
+        // Only the first change into DETECTED or TRACKED starts the load; later ones, before the
+        // scene switches, would load it again.
+        if (!isLoading)
+        {
+            isLoading = true;
+            StartCoroutine(DelayedSceneLoad());
+        }
 
 		Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
 		Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);

@@ -15,6 +15,8 @@ public class BuildLoaderTrackableEventHandler : MonoBehaviour,ITrackableEventHan
     string currentCountry;
 
     public string sceneToLoad;
+
+    private bool isLoading;
 	
     #region PUBLIC_METHODS
 		
@@ -67,8 +69,13 @@ public class BuildLoaderTrackableEventHandler : MonoBehaviour,ITrackableEventHan
     private void OnTrackingFound()
     {
 
-        // Every change into DETECTED or TRACKED starts another load coroutine.
-        StartCoroutine(DelayedSceneLoad());
+        // Only the first change into DETECTED or TRACKED starts the load; later ones, before the
+        // scene switches, would load it again.
+        if (!isLoading)
+        {
+            isLoading = true;
+            StartCoroutine(DelayedSceneLoad());
+        }
 		
 		Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
 		Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);

@@ -12,6 +12,7 @@ public class LoaderTrackableEventHandler : MonoBehaviour, Vuforia.ITrackableEven
 	string activityText;
 	string waitText;
 	string currentCountry;
+	bool isLoading;
 
 
 	void Start()
@@ -46,8 +47,13 @@ public class LoaderTrackableEventHandler : MonoBehaviour, Vuforia.ITrackableEven
 
 	private void OnTrackingFound()
 	{
-		// A new load coroutine starts on every found event.
-		StartCoroutine (DelayedSceneLoad ());
+		// Only the first found event starts the load; later ones, before the scene switches, would
+		// load it again.
+		if (!isLoading)
+		{
+			isLoading = true;
+			StartCoroutine (DelayedSceneLoad ());
+		}
 		
 		Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
 		Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);

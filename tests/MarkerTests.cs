@@ -92,7 +92,7 @@ public class MarkerTests : EngineTest
         Assert.False(customCollider.enabled);
     }
 
-    // Builds a marker with the loader T, loses it (extended tracking), then finds it: returns the scene that loads.
+    // Builds a marker with the loader T, loses it (extended tracking), then finds it twice: returns the scene that loads once.
     static string LoadThroughMarker<T>(Action<T> setup) where T : MonoBehaviour
     {
         Engine.Reset();
@@ -107,6 +107,8 @@ public class MarkerTests : EngineTest
             setup(marker.gameObject.AddComponent<T>());
         });
         EtceteraAndroid.showProgressDialog("left", "open");
+        int loads = 0;
+        foreach (string scene in new[] { "Stage", "Battle", "Builder" }) Engine.Scene(scene, () => loads++);
         Engine.Frame();
         Assert.False(EtceteraAndroid.progressDialogShowing);
 
@@ -122,7 +124,9 @@ public class MarkerTests : EngineTest
         Assert.True(EtceteraAndroid.progressDialogShowing);
         Assert.Equal("Loading", EtceteraAndroid.progressDialogTitle);
         Assert.Equal("Please wait", EtceteraAndroid.progressDialogMessage);
+        marker.SetStatus(TrackableBehaviour.Status.DETECTED); // still before the switch: no second load
         Engine.Run(0.1f);
+        Assert.Equal(1, loads);
         return Application.loadedLevelName;
     }
 

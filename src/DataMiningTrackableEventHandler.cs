@@ -83,29 +83,33 @@ public class DataMiningTrackableEventHandler : MonoBehaviour,
 
     private void OnTrackingFound()
     {
-        // Times this one sighting; OnTrackingLost adds it to the total.
-        s.Reset();
-        s.Start();
-
-
-        // Stored totals are read only at this instance's first sighting; later sightings build on
-        // the in-memory values.
-        if (counter == 0)
+        // Times this one sighting; OnTrackingLost adds it to the total. A change between found
+        // states, such as detected to tracked, is the same sighting: timed and counted once.
+        if (!s.IsRunning)
         {
-            // Keys are "zenroFenAR_" plus the trackable name plus "timer" or "counter";
-            // DMController's imageTargets must use that prefix to read them.
-            if (PlayerPrefs.HasKey("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer"))
+            s.Reset();
+            s.Start();
+
+
+            // Stored totals are read only at this instance's first sighting; later sightings build on
+            // the in-memory values.
+            if (counter == 0)
             {
-                timer = PlayerPrefs.GetFloat("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer");
+                // Keys are "zenroFenAR_" plus the trackable name plus "timer" or "counter";
+                // DMController's imageTargets must use that prefix to read them.
+                if (PlayerPrefs.HasKey("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer"))
+                {
+                    timer = PlayerPrefs.GetFloat("zenroFenAR_" + mTrackableBehaviour.TrackableName + "timer");
+                }
+
+                if (PlayerPrefs.HasKey("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter"))
+                {
+                    counter = PlayerPrefs.GetInt("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter");
+                }
             }
 
-            if (PlayerPrefs.HasKey("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter"))
-            {
-                counter = PlayerPrefs.GetInt("zenroFenAR_" + mTrackableBehaviour.TrackableName + "counter");
-            }
+            counter++;
         }
-
-        counter++;
 
         Renderer[] rendererComponents = GetComponentsInChildren<Renderer>(true);
         Collider[] colliderComponents = GetComponentsInChildren<Collider>(true);

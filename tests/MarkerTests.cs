@@ -205,6 +205,7 @@ public class MarkerTests : EngineTest
         // A 1.5 s sighting adds 1 whole second to the stored total and counts one more view.
         marker.SetStatus(TrackableBehaviour.Status.TRACKED);
         Thread.Sleep(1500);
+        marker.SetStatus(TrackableBehaviour.Status.EXTENDED_TRACKED); // still the same sighting
         marker.SetStatus(TrackableBehaviour.Status.NOT_FOUND);
         Assert.Equal(6f, PlayerPrefs.GetFloat("zenroFenAR_Ponytimer"));
         Assert.Equal(3, PlayerPrefs.GetInt("zenroFenAR_Ponycounter"));

@@ -2,7 +2,7 @@ using UnityEngine;
 using Vuforia;
 
 /// <summary>
-/// Turns Vuforia on or off when the scene starts and turns it back on when the app regains focus.
+/// Turns Vuforia on or off when the scene starts and, if on, turns it back on when the app regains focus.
 /// </summary>
 public class vuforiaEnabler : MonoBehaviour {
 	public bool isActive = true;
@@ -20,10 +20,10 @@ public class vuforiaEnabler : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The parameter hides the field, so focus is re-checked regardless of the isActive setting.
+	/// On regaining focus, turns Vuforia back on only when isActive is set.
 	/// </summary>
-	void OnApplicationFocus (bool isActive) {
-		if (isActive && !VuforiaBehaviour.Instance.isActiveAndEnabled) {
+	void OnApplicationFocus (bool hasFocus) {
+		if (hasFocus && isActive && !VuforiaBehaviour.Instance.isActiveAndEnabled) {
 			VuforiaBehaviour.Instance.enabled = true;
 		}
 	}

@@ -171,6 +171,10 @@ public class MarkerTests : EngineTest
         Assert.False(ar.enabled);
         Engine.ApplicationFocus(true);
         Assert.True(ar.enabled);
+        GameObject.Find("Enabler").GetComponent<vuforiaEnabler>().isActive = false;
+        ar.enabled = false;
+        Engine.ApplicationFocus(true);
+        Assert.False(ar.enabled); // both set off: focus keeps it off
 
         Engine.Run(1.3f);
         Assert.Equal(60f, view.fieldOfView);

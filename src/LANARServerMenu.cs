@@ -391,11 +391,10 @@ public class LANARServerMenu : MonoBehaviour
         
 		Debug.Log(message);
 		
-		// The start button stays off until StopServer turns it back on.
-		startServerBtn.isEnabled = false;
-		
 		if (TNServerInstance.isActive)
         {
+            // The start button stays off until StopServer turns it back on.
+            startServerBtn.isEnabled = false;
             StartCoroutine(StopServer());
         }		
 	}

@@ -141,6 +141,8 @@ public class LANTests : EngineTest
         Application.LoadLevel("2_ServerMenu");
         Engine.Frame();
         LANARServerMenu menu = Object.FindObjectOfType<LANARServerMenu>();
+        menu.SendMessage("OnNetworkError", "No network"); // no server of its own to stop: it can still host
+        Assert.True(menu.startServerBtn.isEnabled);
 
         // Without a LAN the menu connects to this device's own address, on TNet's default port.
         Engine.SetInternetReachability(NetworkReachability.NotReachable);

@@ -20,8 +20,8 @@ public class CharacterBrainLANAR : CharacterBrain
     {
         // The snap-and-share scene counts as connected even with no channel.
         isConnected = TNManager.isInChannel || Application.loadedLevelName == ConstantKey.S_SnapShare;
-        // The base start runs only after a channel is joined, so stats and input are not ready
-        // before then.
+        // Elsewhere the base start runs only after a channel is joined, so stats and input are not
+        // ready before then.
         StartCoroutine(waitForConnection(behave, param));
 
         // Only the host's own character settles hits, so each collision is handled once.
@@ -34,7 +34,7 @@ public class CharacterBrainLANAR : CharacterBrain
 
     protected IEnumerator waitForConnection(CharacterBehaviour behave, Parameters param)
     {
-        while (!TNManager.isInChannel)
+        while (!isConnected && !TNManager.isInChannel)
             yield return null;
 
         base.StartBrain(behave, param);

@@ -136,6 +136,11 @@ public class LANTests : EngineTest
     public void HostStartsTheServerAndRunsTheMatch()
     {
         Scenes();
+        // The snap-and-share scene counts as connected with no channel: the brain starts at once.
+        Engine.Scene(ConstantKey.S_SnapShare, () => Object.Instantiate(Resources.Load("Characters/TRex")));
+        Application.LoadLevel(ConstantKey.S_SnapShare);
+        Engine.Frame();
+        Assert.NotNull(typeof(AbstractBrain).GetField("param", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Object.FindObjectOfType<CharacterBrainLANAR>()));
         PlayerPrefs.SetString("ok", "OK");
         PlayerPrefs.SetString("cancel", "Cancel");
         Application.LoadLevel("2_ServerMenu");

@@ -85,7 +85,7 @@ public class DMController : MonoBehaviour {
         int seconds = (int)timer - (hours * 3600) - (minutes * 60);
         string mySeconds = seconds.ToString();
 
-        string myTimer = string.Format("{0:00}:{1:00}:{2:00}", myHours, myMinutes, mySeconds);
+        string myTimer = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
 
         // The server must rebuild this string from the same fields in the same order; shared is
         // appended as decimal text.

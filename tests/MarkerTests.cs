@@ -291,12 +291,12 @@ public class MarkerTests : EngineTest
             Assert.Equal("Android", p["OS"]);
             Assert.Equal("Italy", p["Country"]);
             Assert.Equal("10.0.0.7", p["IP"]);
-            Assert.Equal("1:2:5", p["Timer"]);   // the code formats strings, so no zero padding
+            Assert.Equal("01:02:05", p["Timer"]);
             Assert.Equal("4", p["Counter"]);
             Assert.Equal(SystemInfo.deviceModel, p["Device"]);
             Assert.Matches("^[0-9]{14}$", p["Date"]);
             Assert.Equal("1", p["Shared"]);
-            string signed = "Pony AR" + "Android" + "Italy" + "10.0.0.7" + "zenroFenAR_Pony" + "1:2:5" + "4" +
+            string signed = "Pony AR" + "Android" + "Italy" + "10.0.0.7" + "zenroFenAR_Pony" + "01:02:05" + "4" +
                             SystemInfo.deviceModel + p["Date"] + "1" + "YOUR_SECRET_KEY";
             Assert.Equal(Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(signed))), p["hash"]);
 

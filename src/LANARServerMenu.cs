@@ -293,7 +293,8 @@ public class LANARServerMenu : MonoBehaviour
 		
         yield return StartCoroutine(IZUtility.WaitForRealSeconds(.5f));
 
-        serverList.Clear();
+        // A new empty list: serverList may be the lobby client's own list of known servers.
+        serverList = new List<ServerList.Entry>();
 		ShowServerTable();
 		
         if(Pause.isPaused){

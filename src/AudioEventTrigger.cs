@@ -56,6 +56,10 @@ public class AudioEventTrigger : MonoBehaviour {
 	
 	void OnEnable ()
 	{
+		// OnDisable muted the triggers and a deactivation stops the cooldown, so they play again
+		// from here.
+		ableToPlay = true;
+		
 		if(onEnable)
 		{
 			PlayOnTrigger ( enableEvent, transform );
@@ -64,7 +68,7 @@ public class AudioEventTrigger : MonoBehaviour {
 	
 	void OnDisable ()
 	{
-		// Only WaitBeforePlay sets ableToPlay back to true after this.
+		// Only OnEnable or WaitBeforePlay sets ableToPlay back to true after this.
 		ableToPlay = false;
 	}
 	
@@ -90,8 +94,9 @@ public class AudioEventTrigger : MonoBehaviour {
 		{
 			// The impact strength is the relative speed along the first contact normal times the
 			// mass. For example, a speed of 2 along the normal with a mass of 3 gives 6, which
-			// clears a limit of 1. This reads contacts[0], so it needs at least one contact.
-			float power = (Vector3.Dot ( collision.contacts[0].normal, collision.relativeVelocity )) * collision.rigidbody.mass;
+			// clears a limit of 1. This reads contacts[0], so it needs at least one contact. Against a
+			// body without a rigidbody, such as the ground, this object's own mass is used.
+			float power = (Vector3.Dot ( collision.contacts[0].normal, collision.relativeVelocity )) * (collision.rigidbody != null ? collision.rigidbody.mass : GetComponent<Rigidbody>().mass);
 			
 			// Abs is used so the direction of the normal does not decide whether the sound plays.
 			if( Mathf.Abs (power) > hitPowerTriggerLimit )
@@ -107,7 +112,9 @@ public class AudioEventTrigger : MonoBehaviour {
 			ableToPlay && 
 			reactionLayer == (reactionLayer | (1 << collision.gameObject.layer)))
 		{
-			float power = (Vector3.Dot ( collision.contacts[0].normal, collision.relativeVelocity )) * GetComponent<Rigidbody>().mass;
+			// An exit carries no contact, so the whole relative speed counts; a static object, such as
+			// a wall, uses the other body's mass.
+			float power = collision.relativeVelocity.magnitude * (GetComponent<Rigidbody>() != null ? GetComponent<Rigidbody>().mass : collision.rigidbody.mass);
 			
 			if( Mathf.Abs (power) > hitPowerTriggerLimit)
 			{
@@ -176,7 +183,8 @@ public class AudioEventTrigger : MonoBehaviour {
 			if( audioEvent.maxCapped != 0 )
 				AudioLogic.PlayCapped ( audioEvent.maxCapped, audioEvent.clipName, collision.transform, 0f, false, theAudioSetToUse);
 			else
-				AudioLogic.Play ( audioEvent.clipName, collision.contacts[0].point, 0f, false, theAudioSetToUse);
+				// An exit carries no contact point, so it plays at this object's position.
+				AudioLogic.Play ( audioEvent.clipName, collision.contacts.Length > 0 ? collision.contacts[0].point : transform.position, 0f, false, theAudioSetToUse);
 			
 			StartCoroutine ( WaitBeforePlay (waitBeforePlayAgain) );
 			break;

@@ -272,6 +272,8 @@ public class AudioTests : EngineTest, IDisposable
             wall.onCollisionEnter = true;
             wall.collisionEnterEvent = new AudioEvent { clipName = "hit", emitSoundAt = AudioEmitterOption.HitPosition };
             wall.waitBeforePlayAgain = 1f;
+            wall.onCollisionExit = true;
+            wall.collisionExitEvent = new AudioEvent { clipName = "voice" };
 
             gate = new GameObject("Gate").AddComponent<AudioEventTrigger>();
             gate.transform.position = new Vector3(20f, 0f, 0f);
@@ -299,9 +301,16 @@ public class AudioTests : EngineTest, IDisposable
         Engine.Run(1.5f);
         Assert.Equal(0, Playing("hit"));
 
-        Ball("Hard", layer, new Vector3(-1.5f, 0f, -2f), new Vector3(4f, 0f, 0f));
+        // Switched off and on, the wall plays again; a ball hitting the wall (no rigidbody) plays its own sound.
+        wall.enabled = false;
+        wall.enabled = true;
+        AudioEventTrigger ball = Ball("Hard", layer, new Vector3(-1.5f, 0f, -2f), new Vector3(4f, 0f, 0f)).gameObject.AddComponent<AudioEventTrigger>();
+        ball.reactionLayer = 1;
+        ball.onCollisionEnter = true;
+        ball.collisionEnterEvent = new AudioEvent { clipName = "long" };
         Engine.Run(0.3f);
         Assert.Equal(1, Playing("hit"));
+        Assert.Equal(1, Playing("long"));
         Assert.Equal(-0.5f, Player(AudioLogic.IsPlaying("hit")).transform.position.x, 1);
         Ball("Soon", layer, new Vector3(-1.5f, 0f, 1f), new Vector3(4f, 0f, 0f));
         Engine.Run(0.5f);
@@ -317,5 +326,10 @@ public class AudioTests : EngineTest, IDisposable
         Assert.Equal(0, Playing("out"));
         Engine.Run(1f);
         Assert.Equal(1, Playing("out"));
+
+        // Sliding off the wall's end plays its exit sound.
+        Ball("Slider", layer, new Vector3(-1f, 0f, 9.5f), new Vector3(0f, 0f, 4f));
+        Engine.Run(0.5f);
+        Assert.Equal(1, Playing("voice"));
     }
 }

@@ -121,18 +121,19 @@ namespace UnityEngine
             }
             else
             {
-                SendTo(p.a, "OnCollision" + phase, Describe(p.a, p.b, p.normal, p.point, p.relative));
-                SendTo(p.b, "OnCollision" + phase, Describe(p.b, p.a, -p.normal, p.point, -p.relative));
+                SendTo(p.a, "OnCollision" + phase, Describe(p.a, p.b, p.normal, p.point, p.relative, phase == "Exit"));
+                SendTo(p.b, "OnCollision" + phase, Describe(p.b, p.a, -p.normal, p.point, -p.relative, phase == "Exit"));
             }
         }
 
-        static Collision Describe(Collider self, Collider other, Vector3 normal, Vector3 point, Vector3 relative)
+        // As in Unity, an exit carries no contact.
+        static Collision Describe(Collider self, Collider other, Vector3 normal, Vector3 point, Vector3 relative, bool exit)
         {
             return new Collision
             {
                 m_Collider = other,
                 m_RelativeVelocity = relative,
-                m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_ThisCollider = self, m_OtherCollider = other } }
+                m_Contacts = exit ? new ContactPoint[0] : new[] { new ContactPoint { m_Point = point, m_Normal = normal, m_ThisCollider = self, m_OtherCollider = other } }
             };
         }
 

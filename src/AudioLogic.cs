@@ -1226,9 +1226,9 @@ public class AudioLogic : IZSingleton<AudioLogic>
             }
             else
             {
-                // A playlist that failed to start was never added to playDictionary, so
-                // ReleaseObject finds no entry. It logs its warning and leaves the object in used
-                // instead of returning it to free.
+                // A playlist that failed to start is entered in playDictionary only so that
+                // ReleaseObject finds it and returns its object from used to free.
+                playDictionary.Add(playID, audioObj);
                 ReleaseObject(playID, playlist.playlistName);
                 return 0;
             }
@@ -1264,6 +1264,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
             }
             else
             {
+                playDictionary.Add(playID, audioObj);
                 ReleaseObject(playID, playlist.playlistName);
                 return 0;
             }

@@ -56,7 +56,7 @@ public class ClipsLibrary : ScriptableObject
 
     /// <summary>
     /// Clip names are checked before playlist names. A playlist name returns a random track from
-    /// that playlist. Unknown names return null.
+    /// that playlist. Unknown names and empty playlists return null.
     /// </summary>
     public ClipAudio GetClip(string name)
     {
@@ -64,7 +64,7 @@ public class ClipsLibrary : ScriptableObject
         {
             return clips[name];
         }
-        else if (playlists.ContainsKey(name))
+        else if (playlists.ContainsKey(name) && playlists[name].playlist.Count > 0)
         {
             // Play a random track from playlist
             int rnd = Random.Range(0, playlists[name].playlist.Count);

@@ -1211,7 +1211,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
             // Every later play of the same playlist sees the value set by the most recent call.
             playlist.fadeTime = fadeInTime;
 
-            if (audioObj.PlayPlaylist(playID, playlist, audioSetOverride))
+            if (audioObj.PlayPlaylist(playID, playlist, loop, audioSetOverride))
             {
                 if (audioLogicDebug)
                 {
@@ -1249,7 +1249,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
 
             playlist.fadeTime = fadeInTime;
 
-            if (audioObj.PlayPlaylist(playID, playlist, audioSetOverride))
+            if (audioObj.PlayPlaylist(playID, playlist, loop, audioSetOverride))
             {
                 if (audioLogicDebug)
                 {

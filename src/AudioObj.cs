@@ -31,6 +31,7 @@ public class AudioObj : MonoBehaviour
     private bool isPlaylistPlaying;
     private int playingNowIndex;
     private int continuousPlayCounter;
+    private bool playlistLoop;
     private AudioSet playlistAudioSetOverride;
 
     private float delay;
@@ -310,11 +311,13 @@ public class AudioObj : MonoBehaviour
     }
 
     // Looping a playlist
-    public bool PlayPlaylist(int playId, AudioPlaylist playlist, AudioSet audioSetOverride = null)
+    public bool PlayPlaylist(int playId, AudioPlaylist playlist, bool loop, AudioSet audioSetOverride = null)
     {
         _playlist = playlist;
         _id = playId;
         isPlaylistPlaying = true;
+        // With loop, the options that play once start over instead of ending.
+        playlistLoop = loop;
 
         // Set the player to start from specified track
         if (audioSetOverride != null)
@@ -377,7 +380,7 @@ public class AudioObj : MonoBehaviour
                     return true;
                     
                 // Plays each track once. The counter hits 1 on the first arrival at startTrack and
-                // 2 after a full cycle, which ends the playlist. The check uses the raw
+                // 2 after a full cycle, which ends the playlist unless it loops. The check uses the raw
                 // startTrack, not the clamped one.
                 case PlaylistOption.onceContinuous:
                     playingNowIndex++;
@@ -387,7 +390,7 @@ public class AudioObj : MonoBehaviour
                     if (playingNowIndex == _playlist.startTrack)
                     {
                         continuousPlayCounter++;
-                        if (continuousPlayCounter > 1)
+                        if (continuousPlayCounter > 1 && !playlistLoop)
                         {
                             isPlaylistPlaying = false;
                         }
@@ -403,16 +406,16 @@ public class AudioObj : MonoBehaviour
                     playingNowIndex = Random.Range(0, _playlist.playlist.Count);
                     return true;
                     
-                // Plays one random track, then the playlist ends.
+                // Plays one random track, then the playlist ends unless it loops.
                 case PlaylistOption.onceRandom:
                     playingNowIndex = Random.Range(0, _playlist.playlist.Count);
-                    isPlaylistPlaying = false;
+                    isPlaylistPlaying = playlistLoop;
                     return true;
 
-                // Plays the clamped start track once.
+                // Plays the clamped start track once, or again and again when it loops.
                 case PlaylistOption.singleTrack:
                     playingNowIndex = Mathf.Clamp(_playlist.startTrack, 0, _playlist.playlist.Count - 1);
-                    isPlaylistPlaying = false;
+                    isPlaylistPlaying = playlistLoop;
                     return true;
    
                     

@@ -230,6 +230,10 @@ public class AudioTests : EngineTest, IDisposable
         id = AudioLogic.Play("steps", 0f, false);
         Assert.Equal(new[] { "step2" }, Tracks(id, 2f));
         Assert.False(AudioLogic.IsPlaying(id));
+        id = AudioLogic.Play("steps", 0f, true);
+        Engine.Run(2.5f);
+        Assert.True(AudioLogic.IsPlaying(id));
+        AudioLogic.Stop(id);
 
         picked.option = PlaylistOption.onceRandom;
         id = AudioLogic.Play("picked", 0f, false);

@@ -51,15 +51,18 @@ public class SkinnedMeshCombiner : MonoBehaviour
                 bones.Add(bone);
             }
  
+            // A part without a texture takes a white one, so the textures stay in renderer order.
             if (smr1.material.mainTexture != null)
                 textures.Add(smr1.GetComponent<Renderer>().material.mainTexture as Texture2D);
+            else
+                textures.Add(Texture2D.whiteTexture);
  
             var ci = new CombineInstance();
             ci.mesh = smr1.sharedMesh;
  
             atlasingHash[i] = ci.mesh.vertexCount;
  
-            ci.transform = smr1.transform.localToWorldMatrix;
+            ci.transform = transform.worldToLocalMatrix * smr1.transform.localToWorldMatrix;
             combineInstances.Add(ci);
             // Destroy is deferred to the end of the frame, so sharedMesh stays usable for the rest
             // of this method.
@@ -71,7 +74,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
         {
             // Each bind pose is expressed relative to this object's space, in the same order as
             // the bones.
-            bindposes.Add(bones[i].worldToLocalMatrix * transform.worldToLocalMatrix);
+            bindposes.Add(bones[i].worldToLocalMatrix * transform.localToWorldMatrix);
         }
  
         SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();

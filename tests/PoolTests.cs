@@ -162,6 +162,22 @@ public class PoolTests : EngineTest
         Assert.Equal(new Vector2(0.75f, 0.5f), mesh.uv[1]);
         Assert.Equal(Color.red, atlas.GetPixel(64, 0));
         Assert.Equal(3, mesh.bindposes.Length);
+
+        // On a moved root each vertex keeps its place in the bind pose; a part without a texture keeps the others' rects.
+        Engine.Build(() =>
+        {
+            GameObject root = new GameObject("Moved");
+            root.transform.position = new Vector3(0f, 0f, 5f);
+            Part(root, "Bare", null, new[] { bones[0] }, Vector2.zero, 0);
+            Part(root, "Tail", headTex, new[] { bones[1] }, Vector2.zero, 0);
+            root.AddComponent<SkinnedMeshCombiner>();
+        });
+        Engine.Frame();
+        r = GameObject.Find("Moved").GetComponent<SkinnedMeshRenderer>();
+        mesh = r.sharedMesh;
+        Assert.True(Vector3.one == bones[1].localToWorldMatrix.MultiplyPoint(mesh.bindposes[1].MultiplyPoint(mesh.vertices[1])));
+        atlas = (Texture2D)r.sharedMaterial.mainTexture;
+        Assert.Equal(Color.red, atlas.GetPixel((int)(mesh.uv[1].x * atlas.width), (int)(mesh.uv[1].y * atlas.height)));
     }
 
     static GameObject Part(GameObject root, string name, Texture2D tex, Transform[] bones, Vector2 uv, int bone)

@@ -212,12 +212,11 @@ public class AudioLogic : IZSingleton<AudioLogic>
     /// <returns></returns>
     private bool _LoadClipsLibraryFromResources(string clipsLibraryPath)
     {
-        // The field is set to null before the unload call, so UnloadAsset receives null and not
-        // the previous library; the old asset is left to the UnloadUnusedAssets call below.
+        // The previous library is unloaded before the field is cleared for the new one.
         if (clipsLibrary != null)
         {
-            clipsLibrary = null;
             Resources.UnloadAsset(clipsLibrary);
+            clipsLibrary = null;
         }
 
         clipsLibrary = (ClipsLibrary)Resources.Load(clipsLibraryPath);

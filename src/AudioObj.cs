@@ -507,9 +507,6 @@ public class AudioObj : MonoBehaviour
     {
         if (state == AudioState.playing)
         {
-            if (fadeTime <= 0)
-                fadeTime = 0.001f;
-
             startVolume = defaultVolume;
             t = 0.0f;
             targetVol = targetVolume;
@@ -531,6 +528,8 @@ public class AudioObj : MonoBehaviour
                 if (fadeTime >= actualClipLength)
                     fadeTime = actualClipLength;
             }
+            if (fadeTime <= 0)
+                fadeTime = 0.001f;
             isFading = true;
             return true;
         }

@@ -162,7 +162,7 @@ public class PoolManager : MonoBehaviour {
 				// Reset the position
 				obj.transform.parent = transform;
 				obj.transform.localPosition = Vector3.zero;
-				obj.transform.rotation = Quaternion.identity;
+				obj.transform.localRotation = Quaternion.identity;
 
 				// Remove from list of used objects
 				used.Remove (obj.GetInstanceID ());

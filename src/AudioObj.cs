@@ -331,7 +331,13 @@ public class AudioObj : MonoBehaviour
         playingNowIndex = Mathf.Clamp(playlist.startTrack, 0, playlist.playlist.Count - 1) - 1;
 
         isFirstPlay = true;
-        return _PlayPlaylistTrack();
+        if (_PlayPlaylistTrack())
+            return true;
+
+        // A playlist that cannot start is dropped, so the next play of this pooled object is not
+        // taken for it.
+        _playlist = null;
+        return false;
     }
 
     /// <summary>

@@ -214,11 +214,11 @@ public class AudioTests : EngineTest, IDisposable
         Assert.Equal(id, AudioLogic.IsPlaying("steps"));
         Assert.Equal(new[] { "step3", "step2", "step1" }, Tracks(id, 3.5f));
         Assert.Equal(new[] { id + "steps" }, ended);
-        // An empty playlist gives no clip and no play, and its player goes back to the pool.
+        // An empty playlist gives no clip and no play; its player goes back to the pool and serves the next play.
         AudioLogic.CreatePlaylist("empty", new List<string> { "missing" });
         Assert.Null(library.GetClip("empty"));
         Assert.Equal(0, AudioLogic.Play("empty", 0f, false));
-        Assert.Equal(0, AudioLogic.IsPlaying("empty"));
+        Assert.Equal(AudioLogic.Play("a", 0f, false), AudioLogic.IsPlaying("a"));
 
         steps.option = PlaylistOption.continuous;
         id = AudioLogic.Play("steps", 0f, false);

@@ -127,7 +127,7 @@ public class DroneController : MonoBehaviour
 
         if (isReturning)
         {
-            if (transform.position.x != basement.position.x)
+            if (transform.position != basement.position)
             {
                 // Lerps from the fixed start point, with t growing by 0.01 per frame. That is
                 // about 100 frames, roughly 1.7 s at 60 fps. Lerp clamps t at 1.
@@ -139,7 +139,8 @@ public class DroneController : MonoBehaviour
             }
             else
             {
-
+                // At the base the return is over, so physics alone holds the drone there.
+                isReturning = false;
             }
         }
 

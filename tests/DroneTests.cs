@@ -226,6 +226,14 @@ public class DroneTests : EngineTest
             drone.playButton = Tween<TweenAlpha>("PlayButton");
         });
         Engine.Frame();
+        Click(drone.takeOffButton); // straight up from the base and back down
+        drone.leftJoystick.position = Vector2.up;
+        Engine.Run(1f);
+        drone.leftJoystick.position = Vector2.zero;
+        Assert.True(drone.distance > 1f);
+        Click(drone.landButton);
+        Assert.True(RunUntil(() => drone.takeOffButton.activeSelf, 3f));
+
         Click(drone.takeOffButton);
         drone.leftJoystick.position = drone.rigthJoystick.position = new Vector2(1f, 1f);
         Engine.Run(1f);

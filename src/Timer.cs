@@ -59,6 +59,7 @@ public class Timer : MonoBehaviour
 	public void BackPressed()
 	{
 		time = 60f;
+		timeFinished = false;
 		gameOver.SetActive (false);
 	}
 

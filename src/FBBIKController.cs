@@ -143,6 +143,7 @@ public class FBBIKController : MonoBehaviour {
     #region InjuryIKMethods
 	void InitInjury()
 	{
+		injuryShuttingDown = false;
 		amplifier.enabled = false;
 		if (fbbik)
 		{

@@ -127,6 +127,7 @@ public class BattleTests : EngineTest
         Assert.InRange(look.IKPositionWeight, 0.9f, 1f);
         Assert.InRange(Vector3.Distance(look.IKPosition, dummy.transform.position), 0f, 0.3f);
         RootMotion.FinalIK.Demos.Amplifier injury = dummy.GetComponent<RootMotion.FinalIK.Demos.Amplifier>();
+        FBBIKController ik = dummy.GetComponent<FBBIKController>();
         void WalkUp()
         {
             input.joystick.position = Vector2.up;
@@ -155,6 +156,7 @@ public class BattleTests : EngineTest
                 Assert.Equal(HashID.StateDamage, BattleScene.State(dummy));
                 Assert.InRange(dummy.GetComponentInChildren<UISlider>().value, 0.884f, 0.99f); // easing toward 0.883
             }
+            if (i == 5) { ik.enabled = false; ik.enabled = true; } // off and on again: the injury pose comes back
             BattleScene.Run(1.2f);
         }
         Assert.Equal(10f - 9 * 1.17f, dummy.param.health, 4);

@@ -69,11 +69,14 @@ public class AIBrain : CharacterBrain {
             // new path is requested every frame.
             if ((target.transform.position - targetPos).magnitude > targetChangeTolerance)
             {
-                targetPos = target.transform.position;
-                // No new destination is set while waiting between actions; the flags below are
-                // still cleared and the wait is cut short.
+                // No new destination is set while waiting between actions, and targetPos is kept, so
+                // the move is seen again once the wait is over; the flags below are still cleared and
+                // the wait is cut short.
                 if (doAction)
+                {
+                    targetPos = target.transform.position;
                     agent.SetDestination(targetPos);
+                }
                 // Clearing this ends WaitBeforeNextAction on its next step, so a moving target
                 // allows a fresh decision.
                 waitNextAction = false;

@@ -268,6 +268,9 @@ public class BattleTests : EngineTest
             Assert.False(body.State.isAttacking);
         }
         Assert.InRange(guarding, 100, 120);
+        player.transform.position += Vector3.right * 3f; // moved while the AI waits between actions: it heads there
+        BattleScene.Run(0.1f);
+        Assert.True(raptor.agent.desiredVelocity.x > 1f);
         raptor.tacticPercentage = 100;
         BattleScene.Run(1.5f);
         Assert.True(body.State.isAttacking);

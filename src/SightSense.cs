@@ -209,9 +209,8 @@ public class SightSense : MonoBehaviour
         int otherID = other.gameObject.GetInstanceID();
         if (sightingObjects.ContainsKey(otherID))
         {
-            // Visibility is checked before removal, so onLostObject fires only if the object was
-            // still in the cone when it left the sphere.
-            bool isVisible = IsInSight(other.transform);
+            // A tracked object is lost when it leaves the sphere, even if it left the cone since the
+            // last refresh.
             sightingObjects.Remove(otherID);
 
             if (closestTarget == other.transform)
@@ -219,7 +218,7 @@ public class SightSense : MonoBehaviour
                 closestTarget = GetClosest();
             }
 
-            if (onLostObject != null && isVisible)//not needed now, but was needed to avoid warnings about triggering
+            if (onLostObject != null)//not needed now, but was needed to avoid warnings about triggering
             {
                 onLostObject(other.transform);
             }

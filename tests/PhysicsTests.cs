@@ -128,5 +128,11 @@ public class PhysicsTests : EngineTest
         Engine.Run(0.5f);
         Assert.Equal(new[] { "Opponent" }, lost);
         Assert.Null(sense.closestTarget);
+
+        front.transform.position = new Vector3(1f, 1f, 4f);
+        Engine.Run(0.5f);
+        front.transform.position = new Vector3(0f, 1f, -12f); // out of the cone and the sphere in one frame
+        Engine.Run(0.5f);
+        Assert.Equal(new[] { "Opponent", "Opponent" }, lost);
     }
 }

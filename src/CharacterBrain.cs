@@ -93,9 +93,12 @@ public class CharacterBrain : AbstractBrain
                     if (opponent != null)
                     {
                         Vector3 dirToOppo = opponent.transform.position - transform.position;
-                        // Negated so the move points away from the opponent before it goes through
-                        // the camera conversion.
+                        // Negated so the move points away from the opponent. It is a world direction,
+                        // so it is first turned back by the camera's yaw that the conversion adds.
                         move = -dirToOppo.normalized;
+                        Vector3 cameraDir = Camera.main.transform.forward;
+                        cameraDir.y = 0;
+                        move = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * move;
                         StickToWorldSpace(transform, Camera.main.transform, ref move);
                         Debug.Log(move);
                         SendCommandToBody();

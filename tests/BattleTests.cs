@@ -170,6 +170,12 @@ public class BattleTests : EngineTest
         UICamera.Notify(attack.gameObject, "OnClick", null);
         BattleScene.Run(3f);
         Assert.Equal(10f - 9 * 1.17f, dummy.param.health, 4);
+
+        dummy.param.canDie = false; // one that cannot die turns away from the player, wherever the camera looks
+        Camera.main.transform.rotation = Quaternion.Euler(40f, -90f, 0f);
+        player.transform.position = dummy.transform.position - dummy.transform.right * 3f;
+        BattleScene.Run(0.5f);
+        Assert.True(dummy.GetComponent<Animator>().GetFloat(HashID.FloatTurn) > 0.3f);
     }
 
     [Fact]

@@ -60,7 +60,11 @@ public class AIBrainFollowTarget : CharacterBrain {
             move = agent.desiredVelocity;
 
             // Converts the agent velocity into the input frame the behaviour expects, relative to
-            // the character and the main camera.
+            // the character. It is a world direction, so it is first turned back by the camera's
+            // yaw that the conversion adds.
+            Vector3 cameraDir = Camera.main.transform.forward;
+            cameraDir.y = 0;
+            move = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * move;
             StickToWorldSpace(this.transform, Camera.main.transform, ref move);
 
         }

@@ -255,9 +255,11 @@ public class BattleTests : EngineTest
         AbstractCharacter player = Player().GetComponent<AbstractCharacter>();
         player.transform.position = new Vector3(0f, 0f, -2f); // a path is planned once the target is 1 from the last goal (at first the origin)
         pet.SetTarget(player); // the single-player start hands the player to the AIBrain alone
+        Camera.main.transform.rotation = Quaternion.Euler(40f, -90f, 0f); // both head for the player wherever the camera looks
         raptor.tacticPercentage = 0;
         BattleScene.Run(1f);
         Assert.InRange(raptor.transform.position.z, 5f, 7f); // coming on
+        Assert.InRange(raptor.GetComponent<Animator>().GetFloat(HashID.FloatTurn), -0.1f, 0.1f); // straight
         Animator follows = pet.GetComponent<Animator>();
         Assert.True(follows.GetFloat(HashID.FloatForward) > 1f);
         Assert.True(follows.GetFloat(HashID.FloatTurn) > 0f); // turning right, toward the player

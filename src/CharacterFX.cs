@@ -67,7 +67,7 @@ public class CharacterFX : MonoBehaviour {
     {
         fx.transform.parent = transform;
         fx.transform.position = position;
-        // LookAt takes a point, so the force is used as a world position here.
-        fx.transform.LookAt(direction);
+        // LookAt takes a point, so the effect looks at the hit position moved along the force.
+        fx.transform.LookAt(position + direction);
     }
 }

@@ -230,6 +230,9 @@ public class BattleTests : EngineTest
         UICamera.Notify(input.buttons[1].gameObject, "OnPress", false);
         BattleScene.Run(1f);
         Assert.Equal(HashID.StateGrounded, BattleScene.State(player));
+
+        guard.RFC_OnBlock(guard.transform.position + Vector3.up, Vector3.right * 3f); // sparks fly along the push
+        Assert.Contains(guard.GetComponentsInChildren<InactiveAfter>(), fx => Vector3.Angle(fx.transform.forward, Vector3.right) < 1f);
     }
 
     [Fact]

@@ -103,7 +103,7 @@ public class CharacterBehaviour : MonoBehaviour
 
     protected virtual void OnEnable()
     {
-        // Idle sound loops and follows the character at a volume of 0.2.
+        // Idle sound loops and follows the character, fading in over 0.2 s.
         soundsID.idle = AudioLogic.Play(sounds.GetClip(soundsName.idle), transform, 0.2f, true);
     }
 
@@ -246,7 +246,7 @@ public class CharacterBehaviour : MonoBehaviour
         || transInfo.nameHash == HashID.TransStartBlock || transInfo.nameHash == HashID.TransEndBlock;
 
         state.isDefending = baseLyrInfo.nameHash == HashID.StateDefendWait
-            || baseLyrInfo.nameHash == HashID.TransDefend;
+            || transInfo.nameHash == HashID.TransDefend;
 
         state.isDamaging = baseLyrInfo.nameHash == HashID.StateDamage
         || transInfo.nameHash == HashID.TransStartDamage || transInfo.nameHash == HashID.TransEndDamage;
@@ -302,7 +302,7 @@ public class CharacterBehaviour : MonoBehaviour
         // applied 0.6 seconds after the hit.
         if (tForce > 0f)
         {
-            tForce -= Time.deltaTime;
+            tForce = Mathf.Max(tForce - Time.deltaTime, 0f);
             pushBackForce = force * tForce;
         }
 

@@ -160,8 +160,8 @@ public class walkController : MonoBehaviour {
 			animationController.Play(animation);
 			}else
 		{
-			// Waits as many seconds as the clip name has characters, not the clip's length.
-			yield return new WaitForSeconds(animation.Length);
+			// Waits until the clip, played at the speed set above, is over.
+			yield return new WaitForSeconds(animationController[animation].length / animationController[animation].speed);
 			}
 		genericRoboticSound.Play();
 		isWalking = true;

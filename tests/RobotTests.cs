@@ -84,6 +84,13 @@ public class RobotTests : EngineTest
         UnityEngine.Object.FindObjectOfType<NGUIJoystick>().position = Vector2.zero;
         Engine.Run(1f);
         Assert.True(model.IsPlaying("idle"));
+
+        model.AddClip(new AnimationClip { name = "wave", length = 1f }, "wave");
+        walk.SendMessage("OnPlayAnimation", "wave");
+        Engine.Run(1.9f);
+        Assert.False(walk.isWalking);
+        Engine.Run(0.2f);
+        Assert.True(walk.isWalking); // once the clip is over at half speed
     }
 
     [Fact]

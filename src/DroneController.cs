@@ -164,7 +164,7 @@ public class DroneController : MonoBehaviour
 
             foreach (GameObject rotor in helix)
             {
-                rotor.transform.Rotate(new Vector3(0, -currentHelixAngularSpeed * Time.fixedDeltaTime, 0));
+                rotor.transform.Rotate(new Vector3(0, -currentHelixAngularSpeed * Time.deltaTime, 0));
             }
         }
     }

@@ -149,7 +149,7 @@ public class HelicopterController : MonoBehaviour
 		// Rotate the helices
 		foreach(GameObject ro in helix)
 		{
-			ro.transform.Rotate (new Vector3 (0f, -currentHelixAngularSpeed *Time.fixedDeltaTime, 0f));
+			ro.transform.Rotate (new Vector3 (0f, -currentHelixAngularSpeed *Time.deltaTime, 0f));
 
 		}
 

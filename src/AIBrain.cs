@@ -90,9 +90,7 @@ public class AIBrain : CharacterBrain {
             move = agent.desiredVelocity;
             // The agent's velocity is a world direction, so it is first turned back by the camera's
             // yaw that the conversion adds.
-            Vector3 cameraDir = Camera.main.transform.forward;
-            cameraDir.y = 0;
-            move = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * move;
+            move = WorldToStick(move);
 
             StickToWorldSpace(this.transform, Camera.main.transform, ref move);
 

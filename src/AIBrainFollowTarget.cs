@@ -62,9 +62,7 @@ public class AIBrainFollowTarget : CharacterBrain {
             // Converts the agent velocity into the input frame the behaviour expects, relative to
             // the character. It is a world direction, so it is first turned back by the camera's
             // yaw that the conversion adds.
-            Vector3 cameraDir = Camera.main.transform.forward;
-            cameraDir.y = 0;
-            move = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * move;
+            move = WorldToStick(move);
             StickToWorldSpace(this.transform, Camera.main.transform, ref move);
 
         }

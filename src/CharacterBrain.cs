@@ -96,9 +96,7 @@ public class CharacterBrain : AbstractBrain
                         // Negated so the move points away from the opponent. It is a world direction,
                         // so it is first turned back by the camera's yaw that the conversion adds.
                         move = -dirToOppo.normalized;
-                        Vector3 cameraDir = Camera.main.transform.forward;
-                        cameraDir.y = 0;
-                        move = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * move;
+                        move = WorldToStick(move);
                         StickToWorldSpace(transform, Camera.main.transform, ref move);
                         Debug.Log(move);
                         SendCommandToBody();
@@ -149,6 +147,16 @@ public class CharacterBrain : AbstractBrain
 
         if (input != null)
             input.SetButton("Attack", enable, false);
+    }
+
+    /// <summary>
+    /// Turns a world direction back by the camera's yaw, the inverse of what StickToWorldSpace adds
+    /// </summary>
+    protected Vector3 WorldToStick(Vector3 dir)
+    {
+        Vector3 cameraDir = Camera.main.transform.forward;
+        cameraDir.y = 0;
+        return Quaternion.Inverse(Quaternion.FromToRotation(Vector3.forward, cameraDir)) * dir;
     }
 
     /// <summary>

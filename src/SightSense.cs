@@ -110,9 +110,9 @@ public class SightSense : MonoBehaviour
             //get the other id
             int otherID = other.gameObject.GetInstanceID();
             //check if its already in the list
-            bool alreadyExist = !sightingObjects.ContainsKey(otherID);
+            bool isNew = !sightingObjects.ContainsKey(otherID);
             //store the new object and its distance
-            if (alreadyExist)
+            if (isNew)
             {
                 sightingObjects.Add(otherID, other.transform);
             }
@@ -130,7 +130,7 @@ public class SightSense : MonoBehaviour
                 closestTarget = other.transform;
             }
 
-            if (onSightObject != null && alreadyExist)
+            if (onSightObject != null && isNew)
             {
                  // notify the observers about this change only once!!!!
                 onSightObject(other.transform, DistanceBetween(other.transform), AngleBetween(other.transform));
@@ -153,20 +153,20 @@ public class SightSense : MonoBehaviour
         if (refreshNow)
         {
             //create a hash Id of that instance for keys
-            int thisId = other.gameObject.GetInstanceID();
+            int otherID = other.gameObject.GetInstanceID();
             // Only every refreshFPS frames is visibility re-checked for objects that stay inside
             // the sphere.
             if (IsInSight(other.transform))
             {
-                bool alreadyExist = !sightingObjects.ContainsKey(thisId);
-                if (alreadyExist)
+                bool isNew = !sightingObjects.ContainsKey(otherID);
+                if (isNew)
                 {
-                    sightingObjects.Add(thisId, other.transform);
+                    sightingObjects.Add(otherID, other.transform);
                 }
                 //store the new object and its distance
                 closestTarget = ClosestBetween(other.transform, closestTarget);
 
-                if (onSightObject != null && alreadyExist)
+                if (onSightObject != null && isNew)
                 {
                     //if you are already into the list, don't notify, you are still in range, otherwise, screaming
                     //something every time it sees it again is really expensive... something like "I'm in range of
@@ -176,10 +176,10 @@ public class SightSense : MonoBehaviour
             }
             //if it stops it seeing 
                 //if the Id is in range, take it off, (current collider could not be enough into visibility range
-            else if (sightingObjects.ContainsKey(thisId))
+            else if (sightingObjects.ContainsKey(otherID))
             {
                 // An object leaving the view cone while still inside the sphere counts as lost.
-                sightingObjects.Remove(thisId);
+                sightingObjects.Remove(otherID);
                 //and if it removes the closest one, find again who is the closest if there is anyone in the dictionary
                 if (closestTarget == other.transform)
                 {
@@ -279,7 +279,7 @@ public class SightSense : MonoBehaviour
 
     public Transform GetClosest()
     {
-        Transform close = null;
+        Transform closest = null;
         float closestDist = float.PositiveInfinity;
         for (int i = 0 ; i < sightingObjects.Count; i++)
         {
@@ -289,11 +289,11 @@ public class SightSense : MonoBehaviour
             float dist = DistanceBetween(current);
             if (dist < closestDist)
             {
-                close = current;
+                closest = current;
                 closestDist = dist;
             }
         }
-        return close;
+        return closest;
     }
 
     /// <summary>

@@ -270,8 +270,7 @@ public class SightSense : MonoBehaviour
             // win as closest.
             if(sightingObjects.ContainsKey(other.gameObject.GetInstanceID()))
             {
-                float dist = Vector3.Distance(other.position, transform.position);
-                return dist;
+                return Vector3.Distance(other.position, transform.position);
             }
         }
         return float.PositiveInfinity;

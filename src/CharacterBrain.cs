@@ -83,11 +83,11 @@ public class CharacterBrain : AbstractBrain
                 if (players.Length > 1)
                 {
                     // With two fighters, the last brain that is not this one becomes the opponent.
-                    CharacterBrain opponent = null; ;
-                    foreach (CharacterBrain i in players)
+                    CharacterBrain opponent = null;
+                    foreach (CharacterBrain other in players)
                     {
-                        if (i != this)
-                            opponent = i;
+                        if (other != this)
+                            opponent = other;
                     }
 
                     if (opponent != null)

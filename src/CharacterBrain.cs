@@ -376,7 +376,7 @@ public class CharacterBrain : AbstractBrain
 
     // Connessione
 
-    [TNet.RFC(16)]
+    [TNet.RFC(ConstantKey.RFC_OnWinning)]
     public void RFC_OnWinning()
     {
         if (input != null)
@@ -384,7 +384,7 @@ public class CharacterBrain : AbstractBrain
         body.Winning();
     }
 
-    [TNet.RFC(20)]
+    [TNet.RFC(ConstantKey.RFC_OnRoar)]
     public void RFC_OnRoar(bool roar)
     {
         wishToRoar = roar;
@@ -392,7 +392,7 @@ public class CharacterBrain : AbstractBrain
         body.Roar();
     }
 
-    [TNet.RFC(11)]
+    [TNet.RFC(ConstantKey.RFC_OnBlock)]
     public void RFC_OnBlock(Vector3 position, Vector3 force)
     {
 
@@ -403,7 +403,7 @@ public class CharacterBrain : AbstractBrain
     }
 
     //Combat
-    [TNet.RFC(10)]
+    [TNet.RFC(ConstantKey.RFC_OnTakeDamage)]
     public void RFC_OnTakeDamage(Vector3 position, Vector3 force, float newHealth)
     {
         if (onDamage != null)
@@ -427,14 +427,14 @@ public class CharacterBrain : AbstractBrain
 
     }
 
-    [TNet.RFC(8)]
+    [TNet.RFC(ConstantKey.RFC_OnGetButtons)]
     public void RFC_OnGetButtons(bool attack, Vector3 direction, bool defend)
     {
         body.Attack(attack, direction);
         body.Defend(defend);
     }
 
-    [TNet.RFC(14)]
+    [TNet.RFC(ConstantKey.RFC_OnAttack)]
     public void RFC_OnAttack(bool attack, Vector3 direction)
     {
         wishToAttack = attack;
@@ -443,7 +443,7 @@ public class CharacterBrain : AbstractBrain
         body.Attack(attack, direction);
     }
 
-    [TNet.RFC(15)]
+    [TNet.RFC(ConstantKey.RFC_OnDefend)]
     public void RFC_OnDefend(bool defend)
     {
         wishToDefend = defend;
@@ -452,14 +452,14 @@ public class CharacterBrain : AbstractBrain
 
     }
 
-    [TNet.RFC(9)]
+    [TNet.RFC(ConstantKey.RFC_OnSyncPosition)]
     public void RFC_SyncPosition(Vector3 position, Quaternion rotation)
     {
         GetComponent<Rigidbody>().position = position;
         GetComponent<Rigidbody>().rotation = rotation;
     }
 
-    [TNet.RFC(7)]
+    [TNet.RFC(ConstantKey.RFC_OnMove)]
     public void RFC_OnMove(Vector3 moveInput)
     {
         move = moveInput;

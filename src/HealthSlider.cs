@@ -26,6 +26,6 @@ public class HealthSlider : MonoBehaviour
 	{
 		// The slider is full at 10 health, e.g. health 5 gives 0.5; it eases toward that value at
 		// dampingFactor per second, clamped to 0..1.
-		healthSlider.value = Mathf.Clamp01(Mathf.Lerp(healthSlider.value, character.param.health/10, Time.deltaTime * dampingFactor));
+		healthSlider.value = Mathf.Clamp01(Mathf.Lerp(healthSlider.value, character.param.health/ConstantKey.K_maxHealth, Time.deltaTime * dampingFactor));
 	}
 }

@@ -40,24 +40,24 @@ public class CollisionAvoidance : MonoBehaviour
             for (int i = 0; i < collision.contacts.Length; i++)
             {
                 ContactPoint contact = collision.contacts[i];
-                Collider col;
-                Collider includedCollider;
+                Collider bodyCollider;
+                Collider touchedCollider;
                 // Unity's contact sides can come either way, so the character's own collider is
                 // worked out before the push.
                 if (mColliders.ContainsKey(contact.otherCollider.GetInstanceID()))
                 {
                     //Something not belonging to the character have been contacted from one of its body part.
-                    col = contact.otherCollider;
-                    includedCollider = contact.thisCollider;
+                    bodyCollider = contact.otherCollider;
+                    touchedCollider = contact.thisCollider;
                 }
                 else
                 {
-                    col = contact.thisCollider;
-                    includedCollider = contact.otherCollider;
+                    bodyCollider = contact.thisCollider;
+                    touchedCollider = contact.otherCollider;
                 }
 
-                Vector3 p1 = PointOnSurface(includedCollider, col.transform.position);
-                Vector3 p2 = PointOnSurface(col, includedCollider.transform.position);
+                Vector3 p1 = PointOnSurface(touchedCollider, bodyCollider.transform.position);
+                Vector3 p2 = PointOnSurface(bodyCollider, touchedCollider.transform.position);
                 // The push runs along the gap between the two closest surface points, flattened to
                 // the ground so the character never rises or sinks.
                 Vector3 dir = p1 - p2;
@@ -79,14 +79,14 @@ public class CollisionAvoidance : MonoBehaviour
 
 	private Vector3 PointOnSurface(Collider col, Vector3 to)
 	{
-		Vector3 p1 = Vector3.zero;
+		Vector3 point = Vector3.zero;
 		if (col is BoxCollider)
 		{
-			p1 = CallaRio.PelleVio.ClosestPointOnSurface((BoxCollider)col, to);
+			point = CallaRio.PelleVio.ClosestPointOnSurface((BoxCollider)col, to);
 		}
 		else if (col is SphereCollider)
 		{
-			p1 = CallaRio.PelleVio.ClosestPointOnSurface((SphereCollider)col, to, extraTolerance, true);
+			point = CallaRio.PelleVio.ClosestPointOnSurface((SphereCollider)col, to, extraTolerance, true);
 		}
 		else
 		{
@@ -95,6 +95,6 @@ public class CollisionAvoidance : MonoBehaviour
 		}
 
 
-		return p1;
+		return point;
 	}
 }

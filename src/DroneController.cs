@@ -148,19 +148,19 @@ public class DroneController : MonoBehaviour
         if (targetHelixAngularSpeed != 0)
         {
             //value of Y axis
-            float ver = leftJoystick.position.y;
+            float vertical = leftJoystick.position.y;
 
-            if (ver != 0)
+            if (vertical != 0)
             {
-                ControlAltitude(this.transform, ver);
+                ControlAltitude(this.transform, vertical);
             }
 
             //value of x and y axis
-            float ver1 = rigthJoystick.position.y;
-            float hor1 = rigthJoystick.position.x;
+            float rightVertical = rigthJoystick.position.y;
+            float rightHorizontal = rigthJoystick.position.x;
 
             //Control verical and horizonal movement based on the right joystick axises
-            ControlMovement(this.transform, new Vector3(hor1, 0, ver1));
+            ControlMovement(this.transform, new Vector3(rightHorizontal, 0, rightVertical));
 
             foreach (GameObject rotor in helix)
             {
@@ -271,11 +271,11 @@ public class DroneController : MonoBehaviour
         if (targetHelixAngularSpeed == 0) return;
         
         startReturnPosition = transform.position;
-        Vector3 pos = basement.position - startReturnPosition;
+        Vector3 dir = basement.position - startReturnPosition;
         // Flattened so the end orientation faces basement without pitch.
-        pos.y = 0;
+        dir.y = 0;
         startOrientation = transform.rotation;
-        endOrientation = Quaternion.LookRotation(pos);
+        endOrientation = Quaternion.LookRotation(dir);
         returnSpeed = 0;
         isReturning = true;
         // Arms the landing check in Update.

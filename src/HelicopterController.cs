@@ -147,9 +147,9 @@ public class HelicopterController : MonoBehaviour
 
 
 		// Rotate the helices
-		foreach(GameObject ro in helix)
+		foreach(GameObject rotor in helix)
 		{
-			ro.transform.Rotate (new Vector3 (0f, -currentHelixAngularSpeed *Time.deltaTime, 0f));
+			rotor.transform.Rotate (new Vector3 (0f, -currentHelixAngularSpeed *Time.deltaTime, 0f));
 
 		}
 
@@ -234,18 +234,18 @@ public class HelicopterController : MonoBehaviour
 		{
 
 			// Move relative to the camera
-			var helicopterlDirection = Camera.main.transform.TransformDirection( move );
+			var helicopterDirection = Camera.main.transform.TransformDirection( move );
 			// Dropping y removes camera tilt, so pushing forward neither climbs nor dives.
-			helicopterlDirection.y = 0f;
+			helicopterDirection.y = 0f;
 
-			GetComponent<Rigidbody>().AddForce( movementSpeed * helicopterlDirection);
+			GetComponent<Rigidbody>().AddForce( movementSpeed * helicopterDirection);
 
 			// Work out the direction to rotate in
-			Quaternion directionRotation = Quaternion.FromToRotation(Vector3.forward, helicopterlDirection);
+			Quaternion directionRotation = Quaternion.FromToRotation(Vector3.forward, helicopterDirection);
 			helicopter.rotation = Quaternion.Lerp(helicopter.rotation, directionRotation, Time.deltaTime * rotationSpeed);
 
 			// Apply rotation to body
-			float angularRoll = Vector3.Cross(helicopterlDirection, helicopter.transform.forward).y;
+			float angularRoll = Vector3.Cross(helicopterDirection, helicopter.transform.forward).y;
 
 			// Work out the horizontal rotation
 			targetRotation = Quaternion.Euler(new Vector3(0f, 0f, angularRoll * angularRollLimit));

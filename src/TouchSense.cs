@@ -88,8 +88,8 @@ public class TouchSense : MonoBehaviour
 
     public float AngleBetween(GameObject other)
     {
-        Vector3 fwd = other.transform.position - transform.position;
+        Vector3 direction = other.transform.position - transform.position;
 
-        return IZUtility.Angle(transform.forward, fwd);
+        return IZUtility.Angle(transform.forward, direction);
     }
 }

@@ -15,9 +15,9 @@ public class shootController : MonoBehaviour {
 		if (isShooting)
 		{
 			isShooting = false;
-			Rigidbody ins = Instantiate(projectile, transform.position, transform.rotation) as Rigidbody;
+			Rigidbody bullet = Instantiate(projectile, transform.position, transform.rotation) as Rigidbody;
 			// Launches forward along this object's facing at 50 units per second.
-			ins.velocity = transform.TransformDirection(Vector3.forward * 50);
+			bullet.velocity = transform.TransformDirection(Vector3.forward * 50);
 		}
 		
 		

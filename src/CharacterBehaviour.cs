@@ -164,33 +164,33 @@ public class CharacterBehaviour : MonoBehaviour
 
                 // Each step takes a pooled particle and detaches it at the root, so the dust stays
                 // where it landed.
-                ParticleScale p = (ParticleScale)footStepParticle.GetObject();
-                p.Scale(footStepScaleFactor);
+                ParticleScale dust = (ParticleScale)footStepParticle.GetObject();
+                dust.Scale(footStepScaleFactor);
                 if (state.isRightFoot)
                 {
                     if (isQuadruped)
                     {
                         // A quadruped also marks the back foot on the other side.
-                        ParticleScale p1 = (ParticleScale)footStepParticle.GetObject();
-                        p1.Scale(footStepScaleFactor);
-                        p1.transform.localPosition = leftBackFootStepOffset;
-                        p1.transform.parent = p1.transform.root;
+                        ParticleScale backDust = (ParticleScale)footStepParticle.GetObject();
+                        backDust.Scale(footStepScaleFactor);
+                        backDust.transform.localPosition = leftBackFootStepOffset;
+                        backDust.transform.parent = backDust.transform.root;
                     }
-                    p.transform.localPosition = rightFootStepOffset;
+                    dust.transform.localPosition = rightFootStepOffset;
                 }
                 else if (state.isLeftFoot)
                 {
                     if (isQuadruped)
                     {
-                        ParticleScale p1 = (ParticleScale)footStepParticle.GetObject();
-                        p1.Scale(footStepScaleFactor);
-                        p1.transform.localPosition = rightBackFootStepOffset;
-                        p1.transform.parent = p1.transform.root;
+                        ParticleScale backDust = (ParticleScale)footStepParticle.GetObject();
+                        backDust.Scale(footStepScaleFactor);
+                        backDust.transform.localPosition = rightBackFootStepOffset;
+                        backDust.transform.parent = backDust.transform.root;
                     }
-                    p.transform.localPosition = leftFootStepOffset;
+                    dust.transform.localPosition = leftFootStepOffset;
                 }
 
-                p.transform.parent = p.transform.root;
+                dust.transform.parent = dust.transform.root;
                 // On a step frame the idle sound is not restarted.
                 return;
             }

@@ -26,31 +26,31 @@ public class LaserActive : MonoBehaviour
 	/// </summary>
 	public void PressedOne ()
 	{
-		StartCoroutine (ChangeLayerOne ());
+		StartCoroutine (FlashLaserOne ());
 	}
 	public void PressedTwo ()
 	{
-		StartCoroutine (ChangeLayerTwo ());
+		StartCoroutine (FlashLaserTwo ());
 	}
 	public void PressedThree ()
 	{
-		StartCoroutine (ChangeLayerThree ());
+		StartCoroutine (FlashLaserThree ());
 	}
 
 
-	IEnumerator ChangeLayerOne ()
+	IEnumerator FlashLaserOne ()
 	{
 		lazer1.SetActive (true);
 		yield return new WaitForSeconds (0.5f);
 		lazer1.SetActive (false);
 	}
-	IEnumerator ChangeLayerTwo ()
+	IEnumerator FlashLaserTwo ()
 	{
 		lazer2.SetActive (true);
 		yield return new WaitForSeconds (0.5f);
 		lazer2.SetActive (false);
 	}
-	IEnumerator ChangeLayerThree ()
+	IEnumerator FlashLaserThree ()
 	{
 		lazer3.SetActive (true);
 		yield return new WaitForSeconds (0.5f);

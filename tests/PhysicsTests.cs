@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The physics step doing its part for the first commit's scripts: a drone flown by forces from its
+// The physics step doing its part for the game's scripts: a drone flown by forces from its
 // buttons and joysticks, a sight sense noticing what enters its sphere inside its view cone.
 public class PhysicsTests : EngineTest
 {

@@ -38,12 +38,12 @@ public class DragAndDropItem : UIDragDropItem
 					t.rotation = Quaternion.LookRotation(UICamera.lastHit.normal) * Quaternion.Euler(90, 0, 0);
 				}
 
-				Item i = go.GetComponent<Item>();
+				Item item = go.GetComponent<Item>();
 
-				if(i != null)
+				if(item != null)
 				{
 					// Needs a UITexture in this icon's children; without one this line throws.
-					i.SetItem( GetComponentInChildren<UITexture>().mainTexture as Texture2D, texturePath );
+					item.SetItem( GetComponentInChildren<UITexture>().mainTexture as Texture2D, texturePath );
 				}
 				
 				// Destroy this icon as it is no longer needed

@@ -17,11 +17,11 @@ public class logoController : MonoBehaviour
 
 	bool isRunning;
 
-	Stopwatch s;
+	Stopwatch stopwatch;
 
 	void Awake()
 	{
-		s = new Stopwatch();
+		stopwatch = new Stopwatch();
 	}
 
 	// Use this for initialization
@@ -42,10 +42,10 @@ public class logoController : MonoBehaviour
 		{
 			if (isRunning)
 			{
-				s.Start();
+				stopwatch.Start();
 				// Fill is elapsed milliseconds over speed, so speed 2000 fills the circle in two
 				// seconds.
-				circle.fillAmount = (float)s.ElapsedMilliseconds/speed;
+				circle.fillAmount = (float)stopwatch.ElapsedMilliseconds/speed;
 			}
 		}
 		else
@@ -62,7 +62,7 @@ public class logoController : MonoBehaviour
 	public void OnLoad()
 	{
 		// Stops the stopwatch before the next scene loads.
-		s.Stop();
+		stopwatch.Stop();
 		Application.LoadLevelAsync(nextScene);
 	}
 }

@@ -13,7 +13,7 @@ public class settingsController : MonoBehaviour
 {
 	string sceneToReset; 
 	GameObject myImage;
-	private Camera UICamera;
+	private Camera uiCamera;
 	WWW www;
 	string filename;
 	string externalStorageDirectory;
@@ -44,7 +44,7 @@ public class settingsController : MonoBehaviour
 		externalStorageDirectory = PlayerPrefs.GetString("AndroidPath");
 		// The reset target is the scene open at Start.
 		sceneToReset = Application.loadedLevelName;
-		UICamera = GameObject.FindGameObjectWithTag("GUICamera").GetComponent<Camera>();
+		uiCamera = GameObject.FindGameObjectWithTag("GUICamera").GetComponent<Camera>();
 		myImage = GameObject.FindGameObjectWithTag("snapshot");
 		
 		
@@ -181,11 +181,11 @@ public class settingsController : MonoBehaviour
 	{
 		EtceteraAndroid.showProgressDialog(activityText, waitText);
 
-		if (UICamera!=null)
+		if (uiCamera!=null)
 		{
 			// The UI camera is turned off first so the capture holds only the scene, without the
 			// buttons.
-			UICamera.enabled = false;
+			uiCamera.enabled = false;
 
 			// The old file is removed so a failed write does not leave a stale screenshot.
 			if (File.Exists(Application.persistentDataPath + "/Screenshot.png"))
@@ -210,7 +210,7 @@ public class settingsController : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 
 			// The UI comes back only after the file has been written.
-			UICamera.enabled = true;
+			uiCamera.enabled = true;
 
 			yield return new WaitForEndOfFrame();
 			

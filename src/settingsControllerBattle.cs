@@ -11,7 +11,7 @@ public class settingsControllerBattle : MonoBehaviour {
 	private string currentCountry;
 	private string sceneToReset;
 	private GameObject myImage;
-	private Camera UICamera;
+	private Camera uiCamera;
 	private WWW www;
 	private string filename;
 	
@@ -52,7 +52,7 @@ public class settingsControllerBattle : MonoBehaviour {
 		externalStorageDirectory = PlayerPrefs.GetString("AndroidPath");
 		//get the current scene name
 		sceneToReset = Application.loadedLevelName;
-		UICamera = GameObject.FindGameObjectWithTag("NGUICamera").GetComponent<Camera>();
+		uiCamera = GameObject.FindGameObjectWithTag("NGUICamera").GetComponent<Camera>();
 		myImage = GameObject.FindGameObjectWithTag("snapshot");
 	
 		//get phrases
@@ -158,10 +158,10 @@ public class settingsControllerBattle : MonoBehaviour {
 	IEnumerator OnSnapShot()
 	{
 		Prime31.EtceteraAndroid.showProgressDialog(activityText, waitText);
-		if (UICamera != null) {
+		if (uiCamera != null) {
 			// Hiding the UI camera keeps buttons out of the capture; it must be re-enabled on
 			// every path that continues.
-			UICamera.enabled = false;
+			uiCamera.enabled = false;
 			// The old file is removed first so the loader cannot pick up a stale image.
 			if (System.IO.File.Exists (Application.persistentDataPath + "/Screenshot.png")){
 			System.IO.File.Delete(Application.persistentDataPath + "/Screenshot.png");
@@ -186,7 +186,7 @@ public class settingsControllerBattle : MonoBehaviour {
 			
 			yield return new WaitForEndOfFrame();
 			// Re-enabled only after the file is written, so the UI never appears in the capture.
-			UICamera.enabled = true;
+			uiCamera.enabled = true;
 			yield return new WaitForEndOfFrame();
 			myImage.SendMessage("OnScreenShot");
 	  

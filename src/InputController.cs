@@ -79,9 +79,9 @@ public class InputController : AbstractInputController {
 	public override bool GetButton (string playerBtnName){
 		if (history.Count == 0) return false;
 		
-		string tempName = playerBtnName + playerSuffix;
+		string buttonName = playerBtnName + playerSuffix;
 		InputCommand info = history[history.Count - 1];
-		if(info.active && info.buttonName.Equals(tempName)) {
+		if(info.active && info.buttonName.Equals(buttonName)) {
 			// Click entries are used up once they are read; press entries keep reporting true.
 			if(!info.isPression) {
 			  info.active = false;
@@ -96,9 +96,9 @@ public class InputController : AbstractInputController {
 	public override bool GetButton (string playerBtnName, bool alsoUsedClick){
 		if (history.Count == 0)return false;
 		
-		string tempName = playerBtnName + playerSuffix;
+		string buttonName = playerBtnName + playerSuffix;
 		InputCommand info = history[history.Count - 1];
-		if(info.buttonName.Equals(tempName)) {
+		if(info.buttonName.Equals(buttonName)) {
 			// With alsoUsedClick set, true is returned only after the window has expired, and the
 			// entry is left active.
 			if(alsoUsedClick) return (((info.timestamp + info.timeWindow) < Time.time) ? true : false);
@@ -155,13 +155,13 @@ public class InputController : AbstractInputController {
 	
 	public override float GetAxis (string playerAxisName) {
 		
-		string tempName = playerAxisName + playerSuffix;
+		string axisName = playerAxisName + playerSuffix;
 		// Matched by substring, so any name that contains "Horizontal" reads the joystick's x
 		// position.
-		if(tempName.Contains("Horizontal")) {
+		if(axisName.Contains("Horizontal")) {
 			return joystick.position.x;
 		} 
-		else if(tempName.Contains("Vertical")) {
+		else if(axisName.Contains("Vertical")) {
 			return joystick.position.y;
 		} 
 		

@@ -42,33 +42,33 @@ public class LanguageManager : MonoBehaviour {
 
 	void Start()
 	{
-		foreach (var t in MyList) 
+		foreach (var entry in MyList) 
 		{
 			// Lookup order: language and country, then language and Default, then English and
 			// Default.
-			TextAsset Textasset = Resources.Load("Text/"+Application.systemLanguage+"/"+currentCountry+"/"+t.word) as TextAsset;
-			if (Textasset != null)
+			TextAsset textAsset = Resources.Load("Text/"+Application.systemLanguage+"/"+currentCountry+"/"+entry.word) as TextAsset;
+			if (textAsset != null)
 			{
-				string text = Textasset.text;
-				PlayerPrefs.SetString(t.word, text);
+				string text = textAsset.text;
+				PlayerPrefs.SetString(entry.word, text);
 				Debug.Log(text);
 			}
 			else
 			{
-				Textasset = Resources.Load("Text/"+Application.systemLanguage+"/Default/"+t.word) as TextAsset;
-				if (Textasset != null)
+				textAsset = Resources.Load("Text/"+Application.systemLanguage+"/Default/"+entry.word) as TextAsset;
+				if (textAsset != null)
 				{
-					string text = Textasset.text;
-					PlayerPrefs.SetString(t.word, text);
+					string text = textAsset.text;
+					PlayerPrefs.SetString(entry.word, text);
 					Debug.Log(text);
 				}
 				else
 				{
 					// This last step is not null-checked, so the English Default text must exist
 					// for every word.
-					Textasset = Resources.Load("Text/English/Default/"+t.word) as TextAsset;
-					string text = Textasset.text;
-					PlayerPrefs.SetString(t.word, text);
+					textAsset = Resources.Load("Text/English/Default/"+entry.word) as TextAsset;
+					string text = textAsset.text;
+					PlayerPrefs.SetString(entry.word, text);
 					Debug.Log(text);
 				}
 			}	

@@ -137,11 +137,11 @@ public class DragItem : MovementItem {
                         // we remove the offset
                         deltaPosition = Vector3.zero;
                         // we save the z value
-                        float save = transform.eulerAngles.z;
+                        float zAngle = transform.eulerAngles.z;
                         // we align the photo with the surface
                         transform.forward = hit.collider.transform.forward;
                         // we set back the up Z
-                        transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, save);
+                        transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, zAngle);
                     }
                     transform.position = hit.point - deltaPosition;
                 }

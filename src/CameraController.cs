@@ -10,8 +10,6 @@ public class CameraController : MonoBehaviour
 
     void Update() 
     { 
-        float speed = rotationSpeed;
-  
         // Joystick left turns right. The limits are compared with the quaternion's z component, so
         // they lie in -1..1, not degrees.
         if(controller.position.x < 0) 
@@ -19,7 +17,7 @@ public class CameraController : MonoBehaviour
             if(CameraRotator.transform.localRotation.z  < limitRight) 
             {
                 // Turns by rotationSpeed degrees each frame, not scaled by frame time.
-                CameraRotator.transform.Rotate(0, speed++, 0);
+                CameraRotator.transform.Rotate(0, rotationSpeed, 0);
             }
         }
 
@@ -27,7 +25,7 @@ public class CameraController : MonoBehaviour
         {   // rotate LEFT
             if(CameraRotator.transform.localRotation.z > limitLeft) 
             {
-                CameraRotator.transform.Rotate(0, -speed++, 0);
+                CameraRotator.transform.Rotate(0, -rotationSpeed, 0);
             }
         }
     }

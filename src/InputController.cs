@@ -101,7 +101,7 @@ public class InputController : AbstractInputController {
 		if(info.buttonName.Equals(buttonName)) {
 			// With alsoUsedClick set, true is returned only after the window has expired, and the
 			// entry is left active.
-			if(alsoUsedClick) return (((info.timestamp + info.timeWindow) < Time.time) ? true : false);
+			if(alsoUsedClick) return (info.timestamp + info.timeWindow) < Time.time;
 			else {
 				if(info.active && !info.isPression) {
 					info.active = false;

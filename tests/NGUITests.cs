@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The UI library's part for the first commit's scripts: a touch on a button reaches the button's
+// The UI library's part for the game's scripts: a touch on a button reaches the button's
 // scripts and delegates; a level change fades the screen, then loads.
 public class NGUITests : EngineTest
 {

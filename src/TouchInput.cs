@@ -71,11 +71,11 @@ public class TouchInput : MonoBehaviour
 
     void OnTouchDown(Vector3 touch)
     {
-        Ray context = cam.ScreenPointToRay(touch);
+        Ray ray = cam.ScreenPointToRay(touch);
         RaycastHit hit;
 
         // On regarde si le rayon en provenance de la caméra touche un objet
-        if (Physics.Raycast(context, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
         {
             if (lastSelected != hit.transform.gameObject)
                 lastSelected = hit.transform.gameObject;
@@ -87,12 +87,12 @@ public class TouchInput : MonoBehaviour
 
     void OnTouchUp(Vector3 touch)
     {
-        Ray context = cam.ScreenPointToRay(touch);
+        Ray ray = cam.ScreenPointToRay(touch);
         RaycastHit hit;
 
         // The release is sent only if the ray hits a masked object. Lifting elsewhere keeps
         // lastSelected.
-        if (Physics.Raycast(context, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
         {
             // OnRelease goes to the object that was pressed, not necessarily the one under the
             // finger.
@@ -104,11 +104,11 @@ public class TouchInput : MonoBehaviour
     void OnTouch(Vector3 touch)
     {
         
-        Ray context = cam.ScreenPointToRay(touch);
+        Ray ray = cam.ScreenPointToRay(touch);
         RaycastHit hit;
 
         // On regarde si le rayon en provenance de la caméra touche un objet
-        if (Physics.Raycast(context, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity) && layer.value == (layer.value | (1 << hit.transform.gameObject.layer)))
         {
             // Suppression du feedback sur l'objet précédemment sélectionné pour ne pas avoir deux objets
             //mis en surbrillance.

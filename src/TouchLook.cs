@@ -43,10 +43,10 @@ public class TouchLook : MonoBehaviour {
 			// The delta is scaled by deltaTime; with no inversion the sign is flipped, so dragging
 			// right turns left.
 			float rotationX = (inputs.x * sensitivityX * gesture.deltaTime);
-            rotationX = (invertX) ? rotationX : rotationX *= -1.0f;
+            rotationX = (invertX) ? rotationX : rotationX * -1.0f;
 
 			float rotationY = (inputs.y * sensitivityY * gesture.deltaTime);
-            rotationY = (invertY) ? rotationY : rotationY *= -1.0f;
+            rotationY = (invertY) ? rotationY : rotationY * -1.0f;
 			// Horizontal drag changes yaw (y) and vertical drag changes pitch (x); roll is never
 			// touched.
 			transform.localEulerAngles = transform.localEulerAngles + new Vector3(

@@ -204,7 +204,7 @@ public class settingsControllerBattle : MonoBehaviour {
 		{
 			// Restores normal time in case the match was paused before the match is aborted.
 			Time.timeScale=1;
-			StartCoroutine(isClosing());
+			StartCoroutine(AbortMatchAfterDelay());
 		}
 		if( buttonTitle == cancelText )
 		{
@@ -214,7 +214,7 @@ public class settingsControllerBattle : MonoBehaviour {
 		
 	}
 	
-	IEnumerator isClosing()
+	IEnumerator AbortMatchAfterDelay()
 	{
 	// Gives the native dialog time to close before aborting the match.
 	yield return new WaitForSeconds(1.5f);

@@ -44,10 +44,10 @@ public class GameController : TNBehaviour {
 		// The argument is the player who died; the winner sent is the other player's number.
 		if (player1 == character) {
 			// AllSaved also gives the result to players who join late.
-			tno.Send(17, TNet.Target.AllSaved, 2);
+			tno.Send(ConstantKey.RFC_FinishGame, TNet.Target.AllSaved, 2);
 		}
 		else {
-			tno.Send(17, TNet.Target.AllSaved, 1);
+			tno.Send(ConstantKey.RFC_FinishGame, TNet.Target.AllSaved, 1);
 		}
 	}
 	
@@ -64,7 +64,7 @@ public class GameController : TNBehaviour {
 		if (TNManager.players.Count >= 1) {
 			if (TNManager.isHosting) {
 				Debug.Log("I'm the server, and I'm telling to the clients to return to the server scene");
-				tno.Send (31, TNet.Target.Others);
+				tno.Send (ConstantKey.RFC_OnLoadServerMenu, TNet.Target.Others);
 			}
 			RFC_OnLoadServerMenu();
 			popupClose.SetActive(false);

@@ -96,12 +96,12 @@ public class LANARController : TNBehaviour
                 if(!Pause.isPaused) {
                     // OthersSaved keeps the pause call stored so a player joining later also
                     // receives it.
-                    tno.Send(5, Target.OthersSaved);
+                    tno.Send(ConstantKey.RFC_OnPauseGame, Target.OthersSaved);
                     RFC_OnPauseGame();
                 }
             } else {
                 if(Pause.isPaused) {
-                    tno.Send(6, Target.OthersSaved);
+                    tno.Send(ConstantKey.RFC_OnUnPauseGame, Target.OthersSaved);
                     RFC_OnUnPauseGame();
                 } 
             }
@@ -115,7 +115,7 @@ public class LANARController : TNBehaviour
         if (TNManager.isConnected && !trackableEvent.isQuitting && !Application.isLoadingLevel) { 
             // Sent to the host even when the host itself is the sender, so every player's count
             // passes through the same RFC.
-            tno.Send(1, Target.Host, TNManager.playerID);
+            tno.Send(ConstantKey.RFC_OnTrackingFound, Target.Host, TNManager.playerID);
 
             if(Pause.isPaused){
                 pauseMessage = "Please wait, your opponent lost the marker";
@@ -138,7 +138,7 @@ public class LANARController : TNBehaviour
                 Debug.Log("OnTrackingLost " + TNManager.playerID);
 
                 //Send a RFC Call to host(receiver: active players only) informing that player lost the marker
-                tno.Send(2, Target.Host, TNManager.playerID);
+                tno.Send(ConstantKey.RFC_OnTrackingLost, Target.Host, TNManager.playerID);
 
                 pauseMessage = "Please, hold the marker in camera view";
             
@@ -156,7 +156,7 @@ public class LANARController : TNBehaviour
         // A joining player starts counted as not tracking, which pauses the game until WaitPlayer2
         // removes that count.
         if( trackingLostCounter > 0){
-            tno.Send(5, Target.OthersSaved);
+            tno.Send(ConstantKey.RFC_OnPauseGame, Target.OthersSaved);
         }
         trackingLostCounter++;
 

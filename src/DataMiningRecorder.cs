@@ -9,13 +9,13 @@ public class DataMiningRecorder : MonoBehaviour {
 
     private float timer;
     private int counter;
-    private Stopwatch s;
+    private Stopwatch stopwatch;
 
     public string eventName;
 
     void Awake()
     {
-        s = new Stopwatch();
+        stopwatch = new Stopwatch();
         timer = 0;
         counter = 0;
     }
@@ -39,8 +39,8 @@ public class DataMiningRecorder : MonoBehaviour {
 
     private void InitiateDTM()
     {
-        s.Reset();
-        s.Start();
+        stopwatch.Reset();
+        stopwatch.Start();
 
         // Always true when called from Start, so the stored totals are loaded and the count
         // becomes stored + 1.
@@ -63,13 +63,13 @@ public class DataMiningRecorder : MonoBehaviour {
 
     private void RecordDTM()
     {
-        if (s != null)
+        if (stopwatch != null)
         {
-            s.Stop();
+            stopwatch.Stop();
             // Whole seconds only: 2999 ms adds 2. Reset once added, so the second of quit and
             // destroy adds nothing.
-            timer += s.ElapsedMilliseconds / 1000;
-            s.Reset();
+            timer += stopwatch.ElapsedMilliseconds / 1000;
+            stopwatch.Reset();
 
             // Nothing is saved, counter included, while the total is still 0.
             if (timer > 0)

@@ -21,11 +21,11 @@ public class DataMiningTrackableEventHandler : MonoBehaviour,
     private float timer;
     private int counter;
     private TrackableBehaviour mTrackableBehaviour;
-    private Stopwatch s;
+    private Stopwatch stopwatch;
 
     void Start()
     {
-        s = new Stopwatch();
+        stopwatch = new Stopwatch();
         timer = 0;
         counter = 0;
 
@@ -85,10 +85,10 @@ public class DataMiningTrackableEventHandler : MonoBehaviour,
     {
         // Times this one sighting; OnTrackingLost adds it to the total. A change between found
         // states, such as detected to tracked, is the same sighting: timed and counted once.
-        if (!s.IsRunning)
+        if (!stopwatch.IsRunning)
         {
-            s.Reset();
-            s.Start();
+            stopwatch.Reset();
+            stopwatch.Start();
 
 
             // Stored totals are read only at this instance's first sighting; later sightings build on
@@ -129,12 +129,12 @@ public class DataMiningTrackableEventHandler : MonoBehaviour,
     {
         // Only a timed sighting is added and saved: the AR camera's first report comes before any
         // sighting, while the stored totals are not read yet.
-        if (s.IsRunning)
+        if (stopwatch.IsRunning)
         {
-            s.Stop();
+            stopwatch.Stop();
             // Whole seconds only: a 2999 ms sighting adds 2.
-            timer += s.ElapsedMilliseconds / 1000;
-            UnityEngine.Debug.Log("ImageTarget zenroFenAR_" + mTrackableBehaviour.TrackableName + " last detected duration : " + s.ElapsedMilliseconds / 1000 + " seconds.");
+            timer += stopwatch.ElapsedMilliseconds / 1000;
+            UnityEngine.Debug.Log("ImageTarget zenroFenAR_" + mTrackableBehaviour.TrackableName + " last detected duration : " + stopwatch.ElapsedMilliseconds / 1000 + " seconds.");
             UnityEngine.Debug.Log("Detected zenroFenAR_" + counter + " times since application launch, total detected duration: " + timer + " seconds ");
 
             // Saved at every loss, not only at teardown.

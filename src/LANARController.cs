@@ -226,14 +226,14 @@ public class LANARController : TNBehaviour
     #region WaitP2
 	private IEnumerator WaitPlayer2()
 	{
-        System.Diagnostics.Stopwatch s = new System.Diagnostics.Stopwatch();
-        s.Start();
+        System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
+        stopwatch.Start();
         // Elapsed.Seconds is only the seconds component, which is correct here because the wait is
         // under a minute: a fixed 5 s grace period.
-        while (s.Elapsed.Seconds < 5){ 
+        while (stopwatch.Elapsed.Seconds < 5){ 
             yield return null;
         }
-        s.Stop();
+        stopwatch.Stop();
         
         Debug.Log("WaitPlayer2 finish, let the match begins!!!");
 

@@ -35,8 +35,8 @@ public class WaitingRoutine : IZSingleton<WaitingRoutine> {
     /// </summary>
     private static int countWaiting = 0;
 
-	private static string text = "Connection problem! Try later.";
-	private static float t = 2f;
+	private static string connectionProblemText = "Connection problem! Try later.";
+	private static float connectionProblemTime = 2f;
 	
 	public override void Init() {
 		CenterOnNGUICamera();
@@ -125,10 +125,10 @@ public class WaitingRoutine : IZSingleton<WaitingRoutine> {
     }
 
 	public static void ConnectionProblem(string textLabel, float timeToShow) {
-		text = textLabel;
+		connectionProblemText = textLabel;
 		// The coroutine reads these statics before its first yield, so later calls don't alter a
 		// timer that is already running.
-		t = timeToShow;
+		connectionProblemTime = timeToShow;
 		Instance.StartCoroutine(Instance.ConnectionProblemCoroutine());
     }
     
@@ -150,7 +150,6 @@ public class WaitingRoutine : IZSingleton<WaitingRoutine> {
         currentWaitText = waitLabelText;
         labelWait.text = currentWaitText;
 
-        // Shadows the static t.
         float t = 0;
         int i = 0;
         while (isWaiting) {
@@ -188,9 +187,9 @@ public class WaitingRoutine : IZSingleton<WaitingRoutine> {
         labelError.pivot = (UIWidget.Pivot.Center);
         labelError.transform.localPosition = Vector3.zero;
 		string oldText = labelError.text;
-        labelError.text = text;
+        labelError.text = connectionProblemText;
 		
-		yield return new WaitForSeconds(t);
+		yield return new WaitForSeconds(connectionProblemTime);
 		
 		labelError.pivot = (UIWidget.Pivot.Left);
         labelError.text = oldText;

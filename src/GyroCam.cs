@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class GyroCam : MonoBehaviour
 {
-	private bool gyroBool;
+	private bool useGyro;
 	public bool isGyroCamEnabled;
 	
 	private TouchLook touchLook;
@@ -29,7 +29,7 @@ public class GyroCam : MonoBehaviour
 
 		// The camera's original parent is kept so the new grandparent can be placed back under it
 		// and the scene hierarchy stays the same above the camera.
-		Transform tempParent = transform.parent;
+		Transform originalParent = transform.parent;
 		
 		//create a parent at the same position below camera and apply gyro rotation value to it
 		GameObject camParent = new GameObject("GyroCamParent");
@@ -41,16 +41,16 @@ public class GyroCam : MonoBehaviour
 		camParent.transform.parent = camGrandparent.transform;
 		
 		//re-parent camGrandparent to original camera parent
-		camGrandparent.transform.parent = tempParent;
+		camGrandparent.transform.parent = originalParent;
 		
 		//check if the device has a gyroscope
-		gyroBool = SystemInfo.supportsGyroscope && enabled;
-		// gyroBool is false when this component starts disabled, even on a device that has a
+		useGyro = SystemInfo.supportsGyroscope && enabled;
+		// useGyro is false when this component starts disabled, even on a device that has a
 		// gyroscope.
-		isGyroCamEnabled = gyroBool;
+		isGyroCamEnabled = useGyro;
 		
 		//camera has a gyroscope
-		if(gyroBool)
+		if(useGyro)
 		{
 			touchLook = GetComponent<TouchLook>();
 			gyro = Input.gyro;
@@ -150,7 +150,7 @@ public class GyroCam : MonoBehaviour
     {
 		// The camera component is looked up every frame; rotation only applies while it is
 		// enabled.
-		if(isGyroCamEnabled && gyroBool && gameObject.GetComponent<Camera>().enabled)
+		if(isGyroCamEnabled && useGyro && gameObject.GetComponent<Camera>().enabled)
 		{
 			//set local rotation of camera to the phone's orientation
 			transform.localRotation = GetGyroCamRotation();
@@ -172,7 +172,7 @@ public class GyroCam : MonoBehaviour
 	{
 		// Gyro and TouchLook are mutually exclusive: with a gyroscope only the gyro is toggled,
 		// otherwise only TouchLook.
-		isGyroCamEnabled = gyroBool && active;
-		touchLook.enabled = !gyroBool && active;
+		isGyroCamEnabled = useGyro && active;
+		touchLook.enabled = !useGyro && active;
 	}
 }

@@ -105,11 +105,11 @@ public class DMController : MonoBehaviour {
         "&hash=" + hash;
 
 
-        WWW hs_post = new WWW(sendData_url);
+        WWW www = new WWW(sendData_url);
 
-        yield return hs_post;
+        yield return www;
 
-        if (!string.IsNullOrEmpty(hs_post.error))
+        if (!string.IsNullOrEmpty(www.error))
         {
             //DTM data not sent, kept for the next attempt
         }

@@ -41,8 +41,8 @@ public class LANARServerMenu : MonoBehaviour
 			
 			// Random UDP port so two devices on one network are unlikely to collide; hosting picks
 			// from 10000 to 40000.
-			int minPort = Random.Range(10000, 50000);
-			TNManager.StartUDP(minPort);
+			int udpPort = Random.Range(10000, 50000);
+			TNManager.StartUDP(udpPort);
 			TNManager.SetTimeout(120);
 
 			serverList = new List<ServerList.Entry>();

@@ -8,7 +8,7 @@ using System.Collections;
 public class SyncCamera : MonoBehaviour {
 
     public Camera vuforiaCamera;
-    bool sync = false;
+    bool synced = false;
 
 	// Use this for initialization
 	IEnumerator Start () {
@@ -20,12 +20,12 @@ public class SyncCamera : MonoBehaviour {
     {
         // Only the first call copies; later calls do nothing, so a later projection change is
         // never picked up.
-        if (!sync) {
+        if (!synced) {
             GetComponent<Camera>().projectionMatrix = vuforiaCamera.projectionMatrix;
             GetComponent<Camera>().nearClipPlane = vuforiaCamera.nearClipPlane;
             GetComponent<Camera>().farClipPlane = vuforiaCamera.farClipPlane;
             GetComponent<Camera>().fieldOfView = vuforiaCamera.fieldOfView;
-            sync = true;
+            synced = true;
         }
     }
 

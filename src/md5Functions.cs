@@ -6,9 +6,9 @@ using System.Text;
 /// </summary>
 public class md5Functions
 {
-    public static string Md5Sum(string strToEncrypt)
+    public static string Md5Sum(string text)
     {
-        byte[] hashBytes = MD5.Create().ComputeHash(new UTF8Encoding().GetBytes(strToEncrypt));
+        byte[] hashBytes = MD5.Create().ComputeHash(new UTF8Encoding().GetBytes(text));
         StringBuilder hashString = new StringBuilder();
         for (int i = 0; i < hashBytes.Length; i++)
         {

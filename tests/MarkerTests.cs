@@ -11,7 +11,7 @@ using Vuforia;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// AR markers (seen and lost through the Vuforia stand-in's host hook), the scene loaders behind them, the AR camera,
+// AR markers (seen and lost through TrackableBehaviour's host hook), the scene loaders behind them, the AR camera,
 // and the data mining records and their upload.
 public class MarkerTests : EngineTest
 {

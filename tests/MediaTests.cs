@@ -3,7 +3,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-// Textures, files and WWW doing their part for the first commit's scripts: the settings menu's snapshot is
+// Textures, files and WWW doing their part for the game's scripts: the settings menu's snapshot is
 // encoded to Screenshot.png, and the snapshot loader reads it back through WWW into its UITexture.
 public class MediaTests : EngineTest
 {

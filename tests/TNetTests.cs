@@ -3,7 +3,7 @@ using TNet;
 using UnityEngine;
 using Xunit;
 
-// The network's part in the LAN match: a result sent with tno.Send is written with the first commit's
+// The network's part in the LAN match: a result sent with tno.Send is written with the game's
 // BinaryExtensions, read back and delivered to GameController's [RFC(17)] method.
 public class TNetTests : EngineTest
 {

@@ -1049,7 +1049,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         return used.FindAll(p => (p.clip.clipName.Equals(name) && p.playlist == null) || (p.playlist != null && p.playlist.playlistName.Equals(name))).Count;
     }
 
-    private int _Play(string clip, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _Play(string clip, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         try
         {
@@ -1059,11 +1059,11 @@ public class AudioLogic : IZSingleton<AudioLogic>
             {
                 // The string overload without a target uses this manager's own position as the
                 // play location.
-                return _PlayPlaylist(playlist, this.transform.position, fadeInTime, loop, audioSetOverride, t);
+                return _PlayPlaylist(playlist, this.transform.position, fadeInTime, loop, audioSetOverride, delay);
             }
             else if (clipsLibrary.clips.ContainsKey(clip))
             {
-                return _PlayClip(clipsLibrary.clips[clip], this.transform.position, fadeInTime, loop, audioSetOverride, t);
+                return _PlayClip(clipsLibrary.clips[clip], this.transform.position, fadeInTime, loop, audioSetOverride, delay);
             }
             else
             {
@@ -1085,7 +1085,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         }
     }
 
-    private int _Play(string clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _Play(string clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         try
         {
@@ -1093,11 +1093,11 @@ public class AudioLogic : IZSingleton<AudioLogic>
 
             if (clipsLibrary.playlists.TryGetValue(clip, out playlist))
             {
-                return _PlayPlaylist(playlist, emitter, fadeInTime, loop, audioSetOverride, t);
+                return _PlayPlaylist(playlist, emitter, fadeInTime, loop, audioSetOverride, delay);
             }
             else if (clipsLibrary.clips.ContainsKey(clip))
             {
-                return _PlayClip(clipsLibrary.clips[clip], emitter, fadeInTime, loop, audioSetOverride, t);
+                return _PlayClip(clipsLibrary.clips[clip], emitter, fadeInTime, loop, audioSetOverride, delay);
             }
             else
             {
@@ -1116,18 +1116,18 @@ public class AudioLogic : IZSingleton<AudioLogic>
         }
     }
 
-    private int _Play(string clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _Play(string clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         try
         {
             AudioPlaylist playlist;
             if (clipsLibrary.playlists.TryGetValue(clip, out playlist))
             {
-                return _PlayPlaylist(playlist, position, fadeInTime, loop, audioSetOverride, t);
+                return _PlayPlaylist(playlist, position, fadeInTime, loop, audioSetOverride, delay);
             }
             else if (clipsLibrary.clips.ContainsKey(clip))
             {
-                return _PlayClip(clipsLibrary.clips[clip], position, fadeInTime, loop, audioSetOverride, t);
+                return _PlayClip(clipsLibrary.clips[clip], position, fadeInTime, loop, audioSetOverride, delay);
             }
             else
             {
@@ -1145,7 +1145,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         }
     }
 
-    private int _PlayClip(ClipAudio clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _PlayClip(ClipAudio clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         AudioObj audioObj = GetObject();
         int playID = this.playID;
@@ -1162,7 +1162,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         audioObj.StartFollow(emitter);
         // The delay is applied after playback has started and after the emitter or position is
         // set, so the delayed start keeps the placement chosen here.
-        if (t != null) audioObj.PlayAfter((float)t);
+        if (delay != null) audioObj.PlayAfter((float)delay);
 
         // Indexing pausedChannels with the enum value assumes each Channel value casts to 0..3,
         // because the array has exactly four slots. A new Channel member would need a bigger
@@ -1175,7 +1175,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         return playID;
     }
 
-    private int _PlayClip(ClipAudio clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _PlayClip(ClipAudio clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         AudioObj audioObj = GetObject();
         int playID = this.playID;
@@ -1190,7 +1190,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         playDictionary.Add(playID, audioObj);
 
         audioObj.transform.position = position;
-        if (t != null) audioObj.PlayAfter((float)t);
+        if (delay != null) audioObj.PlayAfter((float)delay);
 
         if (pausedChannels[(int)clip.audioSet.channel])
         {
@@ -1199,7 +1199,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         return playID;
     }
     
-    private int _PlayPlaylist(AudioPlaylist playlist, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _PlayPlaylist(AudioPlaylist playlist, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         try
         {
@@ -1219,7 +1219,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
                 playDictionary.Add(playID, audioObj);
 
                 audioObj.StartFollow(emitter);
-                if (t != null) audioObj.PlayAfter((float)t);
+                if (delay != null) audioObj.PlayAfter((float)delay);
 
                 return playID;
             }
@@ -1239,7 +1239,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         }
     }
 
-    private int _PlayPlaylist(AudioPlaylist playlist, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? t = null)
+    private int _PlayPlaylist(AudioPlaylist playlist, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         try
         {
@@ -1257,7 +1257,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
                 playDictionary.Add(playID, audioObj);
 
                 audioObj.transform.position = position;
-                if (t != null) audioObj.PlayAfter((float)t);
+                if (delay != null) audioObj.PlayAfter((float)delay);
 
                 return playID;
             }

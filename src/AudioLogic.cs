@@ -39,7 +39,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     /// <summary>
     /// Utility to get a whole new playID
     /// </summary>
-    private int playID
+    private int newPlayID
     {
         get
         {
@@ -1148,7 +1148,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     private int _PlayClip(ClipAudio clip, Transform emitter, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         AudioObj audioObj = GetObject();
-        int playID = this.playID;
+        int playID = newPlayID;
 
         if (audioLogicDebug)
         {
@@ -1178,7 +1178,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
     private int _PlayClip(ClipAudio clip, Vector3 position, float fadeInTime, bool loop, AudioSet audioSetOverride = null, float? delay = null)
     {
         AudioObj audioObj = GetObject();
-        int playID = this.playID;
+        int playID = newPlayID;
 
         if (audioLogicDebug)
         {
@@ -1204,7 +1204,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         try
         {
             AudioObj audioObj = GetObject();
-            var playID = this.playID;
+            var playID = newPlayID;
 
             // This writes the fade time onto the shared AudioPlaylist instance from the library.
             // Every later play of the same playlist sees the value set by the most recent call.
@@ -1244,7 +1244,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
         try
         {
             AudioObj audioObj = GetObject();
-            var playID = this.playID;
+            var playID = newPlayID;
 
             playlist.fadeTime = fadeInTime;
 

@@ -1647,21 +1647,21 @@ public class AudioLogic : IZSingleton<AudioLogic>
                 {
                     // A prefix that matches no clip gives no playlist. The warning below then
                     // blames a name clash, even though the real cause is the empty match.
-                    AudioPlaylist retorno = new AudioPlaylist(name, clips);
+                    AudioPlaylist playlist = new AudioPlaylist(name, clips);
                     
                     // An existing playlist of the same name is replaced; a playlist that is
                     // already playing keeps its old instance.
                     if (clipsLibrary.playlists.ContainsKey(name))
                     {
                         if (audioLogicDebug) Debug.LogWarning("Playlist with name " + name + " already exists. Overwriting!");
-                        clipsLibrary.playlists[name] = retorno;
+                        clipsLibrary.playlists[name] = playlist;
                     }
                     else
                     {
-                        clipsLibrary.playlists.Add(name, retorno);
+                        clipsLibrary.playlists.Add(name, playlist);
                     }
 
-                    return retorno;
+                    return playlist;
                 }
             }
 
@@ -1701,19 +1701,19 @@ public class AudioLogic : IZSingleton<AudioLogic>
                 }
 
                 //lets create a playlist with those clips
-                AudioPlaylist retorno = new AudioPlaylist(name, clips);
+                AudioPlaylist playlist = new AudioPlaylist(name, clips);
 
                 if (clipsLibrary.playlists.ContainsKey(name))
                 {
                     if (audioLogicDebug) Debug.LogWarning("Playlist with name " + name + " already exists. Overwriting!");
-                    clipsLibrary.playlists[name] = retorno;
+                    clipsLibrary.playlists[name] = playlist;
                 }
                 else
                 {
-                    clipsLibrary.playlists.Add(name, retorno);
+                    clipsLibrary.playlists.Add(name, playlist);
                 }
 
-                return retorno;
+                return playlist;
             }
 
             if (audioLogicDebug)

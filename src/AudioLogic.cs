@@ -1331,7 +1331,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
             }
             _PauseChannel(Channel.Fx);
             _PauseChannel(Channel.Voice);
-            _PauseChannel(Channel.None); ;
+            _PauseChannel(Channel.None);
         }catch (System.Exception e)
         {
             Debug.Log(e.ToString());
@@ -1352,7 +1352,7 @@ public class AudioLogic : IZSingleton<AudioLogic>
             _UnPauseChannel(Channel.Music);
             _UnPauseChannel(Channel.Fx);
             _UnPauseChannel(Channel.Voice);
-            _UnPauseChannel(Channel.None); ;
+            _UnPauseChannel(Channel.None);
         }
         catch (System.Exception e)
         {

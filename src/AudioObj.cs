@@ -37,7 +37,7 @@ public class AudioObj : MonoBehaviour
     private float delay;
     private bool isDelayEnabled;
 
-    private float t;
+    private float fadeProgress;
     private float targetVol;
 
     public float defaultVolume
@@ -172,13 +172,13 @@ public class AudioObj : MonoBehaviour
 
                     if (isFading)
                     {
-                        if (t < 1.0f)
+                        if (fadeProgress < 1.0f)
                         {
-                            // t runs from 0 to 1 over fadeTime seconds. With fadeTime 2 at 60 fps,
-                            // t grows by about 0.0083 per frame and the fade takes about 120
+                            // fadeProgress runs from 0 to 1 over fadeTime seconds. With fadeTime 2 at
+                            // 60 fps, it grows by about 0.0083 per frame and the fade takes about 120
                             // frames.
-                            t += 1.0f*Time.deltaTime/fadeTime;
-                            defaultVolume = Mathf.Lerp(startVolume, targetVol, t);
+                            fadeProgress += 1.0f*Time.deltaTime/fadeTime;
+                            defaultVolume = Mathf.Lerp(startVolume, targetVol, fadeProgress);
 
                             // Keeps the playlist override in step, so the next track starts at the
                             // faded volume.
@@ -514,7 +514,7 @@ public class AudioObj : MonoBehaviour
         if (state == AudioState.playing)
         {
             startVolume = defaultVolume;
-            t = 0.0f;
+            fadeProgress = 0.0f;
             targetVol = targetVolume;
             
             fadeTime = _fadeTime;

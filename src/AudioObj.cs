@@ -278,13 +278,13 @@ public class AudioObj : MonoBehaviour
     /// Delays of 0.01 s or less are ignored. Call this after Play, because _Play has already
     /// started the source.
     /// </summary>
-    public void PlayAfter(float t)
+    public void PlayAfter(float seconds)
     {
-        if (t > 0.01f)
+        if (seconds > 0.01f)
         {
             GetComponent<AudioSource>().Pause();
             isDelayEnabled = true;
-            delay = t;
+            delay = seconds;
         }
     }
 

@@ -73,13 +73,13 @@ public class AudioEventTrigger : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// While this runs, every collision and trigger event is ignored for t seconds.
+	/// While this runs, every collision and trigger event is ignored for the given number of seconds.
 	/// </summary>
-	IEnumerator WaitBeforePlay ( float t )
+	IEnumerator WaitBeforePlay ( float seconds )
 	{
 		ableToPlay = false;
 		
-		yield return new WaitForSeconds ( t );
+		yield return new WaitForSeconds ( seconds );
 		
 		ableToPlay = true;
 	}

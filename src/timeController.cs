@@ -8,7 +8,7 @@ using System.Diagnostics;
 public class timeController : MonoBehaviour
 {
 	
-	private Stopwatch s;
+	private Stopwatch stopwatch;
 	public UILabel timeLabel;
 	public int timeLimit = 60;
 	private bool isStarted;
@@ -31,7 +31,7 @@ public class timeController : MonoBehaviour
 	
 	void Awake()
 	{
-		s = new Stopwatch(); 
+		stopwatch = new Stopwatch(); 
 		droneIcon.spriteName = "droneIcon_" +PlayerPrefs.GetInt("drone");
 	}
 
@@ -40,11 +40,11 @@ public class timeController : MonoBehaviour
 		if (isStarted)
 		{
 			// Integer division counts whole seconds, e.g. 12,500 ms with a limit of 60 shows 48.
-			timeLabel.text = (timeLimit - (s.ElapsedMilliseconds / 1000)).ToString();
+			timeLabel.text = (timeLimit - (stopwatch.ElapsedMilliseconds / 1000)).ToString();
 			
 			// Stops on reaching zero; StopGame clears isStarted, so this fires only once per
 			// round.
-			if ((timeLimit - (s.ElapsedMilliseconds / 1000)) <= 0)
+			if ((timeLimit - (stopwatch.ElapsedMilliseconds / 1000)) <= 0)
             { 
 				target = GameObject.FindGameObjectWithTag("target");
 				StopGame();
@@ -57,13 +57,13 @@ public class timeController : MonoBehaviour
 	{
 		record.PlayReverse();
 		isStarted = true;
-		s.Start();
+		stopwatch.Start();
 	}
 	
 	public void StopGame()
 	{
 		isStarted = false;
-		s.Stop();
+		stopwatch.Stop();
 		// Removes a single remaining target, the first one found.
 		target = GameObject.FindGameObjectWithTag("target");
         if (target != null)
@@ -94,7 +94,7 @@ public class timeController : MonoBehaviour
 	public void ResetGame()
 	{
 		isStarted = false;
-		s.Reset();
+		stopwatch.Reset();
 		playButton.PlayReverse();
 		resetButton.PlayReverse();
 		homeButton.PlayReverse();

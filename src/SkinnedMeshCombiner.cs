@@ -15,20 +15,20 @@ public class SkinnedMeshCombiner : MonoBehaviour
         List<CombineInstance> combineInstances = new List<CombineInstance>();
         List<Texture2D> textures = new List<Texture2D>();
  
-        int num = 0;
+        int subMeshTotal = 0;
         foreach (SkinnedMeshRenderer renderer in smr) {
-            num += renderer.sharedMesh.subMeshCount;
+            subMeshTotal += renderer.sharedMesh.subMeshCount;
         }
  
         // Holds each renderer's vertex count, indexed by renderer. The UV loop below uses these
         // counts to tell which source mesh each combined vertex came from.
-        var atlasingHash = new int[num];
+        var vertexCounts = new int[subMeshTotal];
  
         int boneOffset = 0;
         for (int i = 0; i < smr.Length; i++)
         {
-            SkinnedMeshRenderer smr1 = smr[i];
-            BoneWeight[] boneWeights = smr1.sharedMesh.boneWeights;
+            SkinnedMeshRenderer source = smr[i];
+            BoneWeight[] boneWeights = source.sharedMesh.boneWeights;
  
             foreach (var weight in boneWeights)
             {
@@ -44,29 +44,29 @@ public class SkinnedMeshCombiner : MonoBehaviour
             }
  
             // The offset is advanced only after this renderer's weights have been remapped.
-            boneOffset += smr1.bones.Length;
-            Transform[] meshBones = smr1.bones;
+            boneOffset += source.bones.Length;
+            Transform[] meshBones = source.bones;
             foreach (var bone in meshBones)
             {
                 bones.Add(bone);
             }
  
             // A part without a texture takes a white one, so the textures stay in renderer order.
-            if (smr1.material.mainTexture != null)
-                textures.Add(smr1.GetComponent<Renderer>().material.mainTexture as Texture2D);
+            if (source.material.mainTexture != null)
+                textures.Add(source.GetComponent<Renderer>().material.mainTexture as Texture2D);
             else
                 textures.Add(Texture2D.whiteTexture);
  
             var ci = new CombineInstance();
-            ci.mesh = smr1.sharedMesh;
+            ci.mesh = source.sharedMesh;
  
-            atlasingHash[i] = ci.mesh.vertexCount;
+            vertexCounts[i] = ci.mesh.vertexCount;
  
-            ci.transform = transform.worldToLocalMatrix * smr1.transform.localToWorldMatrix;
+            ci.transform = transform.worldToLocalMatrix * source.transform.localToWorldMatrix;
             combineInstances.Add(ci);
             // Destroy is deferred to the end of the frame, so sharedMesh stays usable for the rest
             // of this method.
-            Destroy(smr1.gameObject);
+            Destroy(source.gameObject);
         }
  
         List<Matrix4x4> bindposes = new List<Matrix4x4>();
@@ -77,42 +77,42 @@ public class SkinnedMeshCombiner : MonoBehaviour
             bindposes.Add(bones[i].worldToLocalMatrix * transform.localToWorldMatrix);
         }
  
-        SkinnedMeshRenderer r = gameObject.AddComponent<SkinnedMeshRenderer>();
-        r.sharedMesh = new Mesh();
-        r.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);
+        SkinnedMeshRenderer combined = gameObject.AddComponent<SkinnedMeshRenderer>();
+        combined.sharedMesh = new Mesh();
+        combined.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, true);
  
         Texture2D atlas = new Texture2D(128, 128);
         // Returns one 0..1 UV rect per texture, in the same order as textures. The atlas may grow
         // past 128.
         Rect[] packingResult = atlas.PackTextures(textures.ToArray(), 0);
-        Vector2[] areas = r.sharedMesh.uv;
+        Vector2[] uvs = combined.sharedMesh.uv;
  
         // Dirty atlasing
-        Vector2[] uva = new Vector2[areas.Length];
+        Vector2[] atlasUVs = new Vector2[uvs.Length];
         int subMeshIndex = 0;
         int vertexOffset = 0;
-        for (int i = 0; i < uva.Length; i++)
+        for (int i = 0; i < atlasUVs.Length; i++)
         {
             // Moves to the next source when i passes the current vertex range. With counts of 100
             // and 50, vertex 100 maps to rect 1.
-            if (i >= atlasingHash[subMeshIndex] + vertexOffset) {
-                vertexOffset += atlasingHash[subMeshIndex];
+            if (i >= vertexCounts[subMeshIndex] + vertexOffset) {
+                vertexOffset += vertexCounts[subMeshIndex];
                 subMeshIndex++;
             }
             // Squeezes the original UV into that texture's rect. Lerp clamps t to 0..1, so tiled
             // UVs are clamped.
-            uva[i].x = Mathf.Lerp(packingResult[subMeshIndex].xMin, packingResult[subMeshIndex].xMax, areas[i].x);
-            uva[i].y = Mathf.Lerp(packingResult[subMeshIndex].yMin, packingResult[subMeshIndex].yMax, areas[i].y);
+            atlasUVs[i].x = Mathf.Lerp(packingResult[subMeshIndex].xMin, packingResult[subMeshIndex].xMax, uvs[i].x);
+            atlasUVs[i].y = Mathf.Lerp(packingResult[subMeshIndex].yMin, packingResult[subMeshIndex].yMax, uvs[i].y);
         }
  
         Material mat = new Material(Shader.Find("Diffuse"));
         mat.mainTexture = atlas;
-        r.sharedMesh.uv = uva;
+        combined.sharedMesh.uv = atlasUVs;
  
-        r.sharedMaterial = mat;
-        r.bones = bones.ToArray();
-        r.sharedMesh.boneWeights = combinedBoneWeights.ToArray();
-        r.sharedMesh.bindposes = bindposes.ToArray();
-        r.sharedMesh.RecalculateBounds();
+        combined.sharedMaterial = mat;
+        combined.bones = bones.ToArray();
+        combined.sharedMesh.boneWeights = combinedBoneWeights.ToArray();
+        combined.sharedMesh.bindposes = bindposes.ToArray();
+        combined.sharedMesh.RecalculateBounds();
     }
 }

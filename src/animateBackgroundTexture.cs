@@ -15,11 +15,11 @@ public class animateBackgroundTexture : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		Rect temp = currentTexture.uvRect;
+		Rect uvRect = currentTexture.uvRect;
 		// Scrolls by half of animRate per second. The default (1, 0) shifts x by 0.5 per second,
 		// one full repeat every two seconds.
-		temp.x += animRate.x * Time.deltaTime / 2.0f;
-		temp.y += animRate.y * Time.deltaTime / 2.0f;
-		currentTexture.uvRect = temp;
+		uvRect.x += animRate.x * Time.deltaTime / 2.0f;
+		uvRect.y += animRate.y * Time.deltaTime / 2.0f;
+		currentTexture.uvRect = uvRect;
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The tests share the engine stand-in's static state: they run one at a time.
+// The tests share the engine's static state: they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Base of every test: a fresh engine, with its own persistent data folder.</summary>

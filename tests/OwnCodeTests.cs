@@ -2,8 +2,8 @@ using CallaRio;
 using UnityEngine;
 using Xunit;
 
-// The project's own code that the first commit lacked or left empty: the pause overlay, the chosen
-// character passed on through PlayerPrefs, the premium lock, and the singletons.
+// The project's own code: the pause overlay, the chosen character passed on through PlayerPrefs,
+// the premium lock, and the singletons.
 public class OwnCodeTests : EngineTest
 {
     static T Child<T>(Transform parent, string name) where T : Component

@@ -3,7 +3,7 @@ using UnityEngine;
 using Vuforia;
 using Xunit;
 
-// The plug-in stand-ins doing their part for the first commit's scripts: a marker found by the AR camera,
+// The plug-ins doing their part for the game's scripts: a marker found by the AR camera,
 // character parameters saved as JSON text.
 public class PluginTests : EngineTest
 {

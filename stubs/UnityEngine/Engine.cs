@@ -650,7 +650,7 @@ namespace UnityEngine
         static readonly Assembly engineAssembly = typeof(Object).Assembly;
 
         // The fields Instantiate copies: as Unity's serialization, public or [SerializeField] fields of serializable
-        // types, not [NonSerialized]; for the engine's own stand-in types, all their fields (their native state).
+        // types, not [NonSerialized]; for the engine's own types, all their fields (their native state).
         static FieldInfo[] SerializedFields(Type type)
         {
             if (fieldCache.TryGetValue(type, out var found)) return found;

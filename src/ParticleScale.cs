@@ -4,19 +4,19 @@ using CallaRio;
 [ExecuteInEditMode]
 public class ParticleScale : InactiveAfter {
 
-	private float originalScale = 1f;
+	private float appliedScale = 1f;
 
 	public void Scale(float scaleFactor)
 	{
 		// Factors multiply: Scale(2) then Scale(3) gives 6, and Reset scales by 1/6.
-		originalScale *= scaleFactor;
+		appliedScale *= scaleFactor;
 		IZUtility.ParticlesScale(gameObject, scaleFactor);
 	}
 
 	public void Reset()
 	{
-		IZUtility.ParticlesScale(gameObject, 1f / originalScale);
-		originalScale = 1f;
+		IZUtility.ParticlesScale(gameObject, 1f / appliedScale);
+		appliedScale = 1f;
 	}
 
 	protected override void OnDisable ()

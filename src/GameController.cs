@@ -80,7 +80,7 @@ public class GameController : TNBehaviour {
 		}
 	}
 	
-	[TNet.RFC(31)]
+	[TNet.RFC(ConstantKey.RFC_OnLoadServerMenu)]
 	private void RFC_OnLoadServerMenu () {
 		if(Pause.isPaused) {
 			Pause.ResetPause();
@@ -101,7 +101,7 @@ public class GameController : TNBehaviour {
 		}	
 	}
 	
-	[TNet.RFC(17)]
+	[TNet.RFC(ConstantKey.RFC_FinishGame)]
 	void RFC_FinishGame (int playerWinner) {
 		
 		if(player1){

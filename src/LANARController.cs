@@ -183,7 +183,7 @@ public class LANARController : TNBehaviour
         }
     }
 
-    [RFC(1)] 
+    [RFC(ConstantKey.RFC_OnTrackingFound)] 
     void OnNetworkTrackingFound (int player)
     {
         Debug.Log("+++Player " + player + " OnNetworkTrackingFound!");
@@ -194,21 +194,21 @@ public class LANARController : TNBehaviour
         }
     }
 
-    [RFC(2)] 
+    [RFC(ConstantKey.RFC_OnTrackingLost)] 
     void OnNetworkTrackingLost (int player)
     {
         Debug.Log("---Player " + player + " OnNetworkTrackingLost!");
         trackingLostCounter++;
     }
     
-    [RFC(5)]
+    [RFC(ConstantKey.RFC_OnPauseGame)]
     private void RFC_OnPauseGame()
     {
         Debug.Log("OnPauseGame on player " + TNManager.player.id + " " + Pause.isPaused);
         Pause.PauseGame(pauseMessage);
     }
     
-    [RFC(6)]
+    [RFC(ConstantKey.RFC_OnUnPauseGame)]
     private void RFC_OnUnPauseGame()
     {
         Debug.Log("OnUnPauseGame on player " + TNManager.player.id + " " + Pause.isPaused);
@@ -216,7 +216,7 @@ public class LANARController : TNBehaviour
     }
 
     //RFC used to keep in sync the current status(tracking/not tracking) of both players 
-    [RFC(19)]
+    [RFC(ConstantKey.RFC_TrackingLostUpdate)]
     private void RFC_TrackingLostUpdate(int remoteTrackingLostCounter)
     {
         Debug.Log("RFC_TrackingLostUpdate on player " + remoteTrackingLostCounter);
